@@ -1,0 +1,74 @@
+using Ixnomex.CloudPrinter.Shared.Interfaces;
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+
+
+namespace Ixnomex.CloudPrinter.Shared.Helpers;
+
+/// <summary>
+/// Prints plain text on the receipt printer; Init must be called first.
+/// </summary>
+public static class PrintHelper
+{
+    /// <summary>
+    /// Put this character into text to start a new page.
+    /// </summary>
+    public const string PAGE_BREAK = "\x0E"; //Shift-Out
+    private static ISettingsRepository _settingsRepository;
+
+    public static void Init(ISettingsRepository settingsRepository)
+    {
+        _settingsRepository = settingsRepository;
+    }
+
+    public static void Print(string text)
+    {
+        string printer = _settingsRepository.Get<string>("ReceiptPrinter");
+        // With no receipt printer set, nothing is printed and no error is raised.
+        if (string.IsNullOrWhiteSpace(printer))
+            return;
+
+        PrinterSettings ps = new PrinterSettings();
+
+        ps.PrinterName = printer;
+
+        PrintDocument pd = new PrintDocument();
+        pd.PrinterSettings = ps;
+
+        // The page index lives outside the handler because PrintPage runs once per page.
+        int pageCounter = 0;
+        pd.PrintPage += (sender1, e1) =>
+        {
+            // The text is split again on every page; "a\x0Eb" gives two pages, and a trailing
+            // break adds a blank last page.
+            string[] texts = text.Split(PAGE_BREAK.ToCharArray());
+            e1.Graphics.DrawString(texts[pageCounter], new Font("Calibri", 9), new SolidBrush(Color.Black),
+                new RectangleF(0, 0, pd.DefaultPageSettings.PrintableArea.Width,
+                    pd.DefaultPageSettings.PrintableArea.Height));
+
+            //add a page break before creating the next page
+            pageCounter++;
+
+            // More pages are asked for only while split parts are left.
+            if (texts.Length > pageCounter)
+            {
+                e1.HasMorePages = true;
+            }
+            else
+            {
+                e1.HasMorePages = false;
+            }
+        };           
+
+        try
+        {
+            pd.Print();
+        }
+        catch (Exception ex)
+        {
+            // Print errors are wrapped, and the original is kept as the inner exception.
+            throw new Exception("Exception Occured While Printing", ex);
+        }
+    }
+}
