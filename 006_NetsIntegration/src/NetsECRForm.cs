@@ -43,6 +43,12 @@ namespace Nets.Integration
             _initializeComponentCompleted = true;
         }
 
+        private void Instance_RequestConfirmation(object? sender, TextEventArgs e)
+        {
+            DialogResult result = MessageBox.Show(e.Text, "Bekræft", MessageBoxButtons.YesNo);
+            NetsTerminal.Instance.ConfirmationResponseAsync(result == DialogResult.Yes);
+        }
+
         private void Instance_ShowDisplayMessageEvent(object? sender, TextEventArgs e)
         {
             // Terminal events can arrive on a non-UI thread. Invoke runs the update on the UI

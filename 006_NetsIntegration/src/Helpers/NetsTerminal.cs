@@ -231,6 +231,13 @@ namespace Nets.Integration.Helpers
             await CloseConnection();
         }
 
+        /// <summary>
+        /// The Nets terminal never asks for a confirmation, so there is nothing to answer.
+        /// </summary>
+        public async Task ConfirmationResponseAsync(bool response)
+        {
+        }
+
         public bool ExecuteTerminalAction(ActionRequest request)
         {
             return ExecuteTerminalActionAsync(request).ConfigureAwait(true).GetAwaiter().GetResult();
@@ -1089,17 +1096,17 @@ namespace Nets.Integration.Helpers
 
         private void _baxi_OnTLDReceived(object sender, TLDReceivedArgs args)
         {
-            LogHelper.LogToFileAsync(_settingsRepository.Get<string>("NetsLogFolderPath"), EVENT_LOG_FILENAME, "OnTLDReceived", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
+            LogHelper.LogToFileAsync(_settingsRepository.Get<string>("LogFolderPath"), EVENT_LOG_FILENAME, "OnTLDReceived", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
         }
 
         private void _baxi_OnJsonReceived(object sender, JsonReceivedArgs args)
         {
-            LogHelper.LogToFileAsync(_settingsRepository.Get<string>("NetsLogFolderPath"), EVENT_LOG_FILENAME, "OnJsonReceived", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
+            LogHelper.LogToFileAsync(_settingsRepository.Get<string>("LogFolderPath"), EVENT_LOG_FILENAME, "OnJsonReceived", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
         }
 
         private void _baxi_OnStdRsp(object sender, StdRspReceivedArgs args)
         {
-            LogHelper.LogToFileAsync(_settingsRepository.Get<string>("NetsLogFolderPath"), EVENT_LOG_FILENAME, "OnStdRsp", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
+            LogHelper.LogToFileAsync(_settingsRepository.Get<string>("LogFolderPath"), EVENT_LOG_FILENAME, "OnStdRsp", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
         }
 
         #endregion

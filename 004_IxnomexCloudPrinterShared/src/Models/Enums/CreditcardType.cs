@@ -8,6 +8,7 @@ namespace Ixnomex.CloudPrinter.Shared.Models.Enums
         Other,
         Dankort,
         Visa,
-        Mastercard
+        Mastercard,
+        Unknown = Other
     }
 }

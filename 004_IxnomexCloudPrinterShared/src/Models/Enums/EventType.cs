@@ -8,5 +8,9 @@ public enum EventType
     Information,
     Warning,
     Error,
-    Receipt = 10
+    Receipt = 10,
+    PageTimeout,
+    EventInfo = Information,
+    EventError = Error,
+    EventReceipt = Receipt
 }

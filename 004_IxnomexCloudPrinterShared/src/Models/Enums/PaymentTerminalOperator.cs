@@ -7,5 +7,6 @@ public enum PaymentTerminalOperator
 {
     None,
     Nets,
-    Verifone
+    Verifone,
+    Danpos = Nets
 }
