@@ -7,6 +7,7 @@ using Ixnomex.CloudPrinter.Shared.Interfaces;
 using Ixnomex.CloudPrinter.Shared.Models;
 using Ixnomex.CloudPrinter.Shared.Models.Enums;
 using Ixnomex.CloudPrinter.Shared.Models.UI;
+using CustomEventArgs = Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs;
 using EO.Pdf;
 using Nets.Integration;
 using Nets.Integration.Helpers;
@@ -104,6 +105,7 @@ namespace Ixnomex.CloudPrinter
 
             cbTerminalOperator.Items.Add(new ComboItem(0, "Ingen"));
             cbTerminalOperator.Items.Add(new ComboItem((int)PaymentTerminalOperator.Danpos, PaymentTerminalOperator.Danpos.ToString()));
+            cbTerminalOperator.Items.Add(new ComboItem((int)PaymentTerminalOperator.Verifone, PaymentTerminalOperator.Verifone.ToString()));
 
             // The index is used as the operator key; this only lines up while item order matches
             // the enum values (index 0 is "Ingen").
@@ -964,9 +966,9 @@ namespace Ixnomex.CloudPrinter
         /// </summary>
         private static async Task<bool> HandleCancelPaymentRequest(ActionRequest actionRequest)
         {
-            if (!string.IsNullOrWhiteSpace(ApplicationSettings.Default.DanplannerPendingPaymentRequest))
+            if (!string.IsNullOrWhiteSpace(ApplicationSettings.Default.ObsarenPendingPaymentRequest))
             {
-                var pendingActionRequest = JsonConvert.DeserializeObject<ActionRequest>(ApplicationSettings.Default.DanplannerPendingPaymentRequest);
+                var pendingActionRequest = JsonConvert.DeserializeObject<ActionRequest>(ApplicationSettings.Default.ObsarenPendingPaymentRequest);
                 if (pendingActionRequest?.ExternalRequestId == actionRequest.ExternalRequestId)
                 {
                     if (ApplicationSettings.Default.DanplannerPaymentTerminalOperator == (int)PaymentTerminalOperator.Danpos)

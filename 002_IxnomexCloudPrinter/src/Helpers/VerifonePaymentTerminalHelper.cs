@@ -1,8 +1,5 @@
-using Ixnomex.CloudPrinter.Management;
-using Ixnomex.CloudPrinter.Shared.Enums;
 using Ixnomex.CloudPrinter.Shared.Helpers;
 using Ixnomex.CloudPrinter.Shared.Models;
-using Ixnomex.Shared.EO.Pdf.Plugin;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -97,7 +94,7 @@ namespace Ixnomex.CloudPrinter.Helpers
 			}
 
 			// Names are matched exactly and case-sensitively against the request's printer name.
-			var paymentTerminals = JsonConvert.DeserializeObject<List<PaymentTerminal>>(ApplicationSettings.Default.ObsarenPaymentTerminals);
+			var paymentTerminals = JsonConvert.DeserializeObject<List<PaymentTerminal>>(ApplicationSettings.Default.DanplannerPaymentTerminals);
 
 			var paymentTerminal = paymentTerminals.FirstOrDefault(x => x.Name == printerName);
 
