@@ -120,8 +120,12 @@ namespace Ixnomex.CloudPrinter
             // to settings.
             IsPaymentTerminalsLoaded = true;
 
+            // The new-row placeholder is off while the rows go in: Mono's grid moves onto it on the first add
+            // and fails.
+            dataGridViewPaymentTerminals.AllowUserToAddRows = false;
             if (paymentTerminals.Any())
                 paymentTerminals.ForEach((paymentTerminal) => { paymentTerminalBindingSource.List.Add(paymentTerminal); });
+            dataGridViewPaymentTerminals.AllowUserToAddRows = true;
 
             InitTerminalInterface();
 
@@ -547,6 +551,8 @@ namespace Ixnomex.CloudPrinter
                 }
                 rowCount++;
             }
+            // Mono's grid opens the first cell's editor (EditOnEnter) before its name is in; closing it shows the name.
+            dataGridView1.CancelEdit();
         }
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
