@@ -126,6 +126,9 @@ namespace Ixnomex.CloudPrinter
             if (paymentTerminals.Any())
                 paymentTerminals.ForEach((paymentTerminal) => { paymentTerminalBindingSource.List.Add(paymentTerminal); });
             dataGridViewPaymentTerminals.AllowUserToAddRows = true;
+            // For Mono's grid: its columns stay unmapped to the terminal's properties, so edits miss the list, until bound again.
+            dataGridViewPaymentTerminals.DataSource = null;
+            dataGridViewPaymentTerminals.DataSource = paymentTerminalBindingSource;
 
             InitTerminalInterface();
 
@@ -916,6 +919,8 @@ namespace Ixnomex.CloudPrinter
 
         private void dataGridViewPaymentTerminals_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
+            // For Mono's grid: it cancels a new row not yet committed when it moves on after the edit, and fails there.
+            paymentTerminalBindingSource.EndEdit();
             SaveDanplannerPaymentTerminals();
         }
 
