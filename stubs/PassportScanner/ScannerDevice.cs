@@ -11,7 +11,7 @@ namespace PassportScanner
     {
         public const string DeviceName = "PassportScanner";
 
-        private static readonly string InputFolder = Environment.GetEnvironmentVariable("SCANNER_INPUT") is string dir && dir != "" ? dir : "/tmp/scanner-input";
+        private static string InputFolder => Environment.GetEnvironmentVariable("SCANNER_INPUT") is string dir && dir != "" ? dir : "/tmp/scanner-input";
         private Timer _poll;
         private bool _open;
 
