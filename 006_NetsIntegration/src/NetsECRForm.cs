@@ -233,7 +233,7 @@ namespace Nets.Integration
 
         private void CancelTerminal()
         {
-            NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.CancelTransaction })
+            NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.Cancel })
                .ConfigureAwait(true).GetAwaiter().GetResult();
         }
 
@@ -312,12 +312,14 @@ namespace Nets.Integration
 
         private void btnDownloadSoftware_Click(object sender, EventArgs e)
         {
-
+            Thread thread = new Thread(() => NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.DownloadSoftware }).ConfigureAwait(true).GetAwaiter().GetResult());
+            thread.Start();
         }
 
         private void btnDownloadDataset_Click(object sender, EventArgs e)
         {
-
+            Thread thread = new Thread(() => NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.DownloadDataset }).ConfigureAwait(true).GetAwaiter().GetResult());
+            thread.Start();
         }
 
         /// <summary>

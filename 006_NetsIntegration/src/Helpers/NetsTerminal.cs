@@ -296,6 +296,18 @@ namespace Nets.Integration.Helpers
 
                     return await ExecuteAdminActionAsync(AdmCode.RECONCILIATION);
                 }
+                case CloudAction.DownloadSoftware:
+                {
+                    _lastTerminalState = TerminalState.AdminAction;
+
+                    return await ExecuteAdminActionAsync(AdmCode.DOWNLOAD_SOFTWARE);
+                }
+                case CloudAction.DownloadDataset:
+                {
+                    _lastTerminalState = TerminalState.AdminAction;
+
+                    return await ExecuteAdminActionAsync(AdmCode.DOWNLOAD_DATASET);
+                }
                 case CloudAction.CancelLastAction:
                 {
                     return await ExecuteAdminActionAsync(AdmCode.CANCELLATION_REQUEST, true);

@@ -36,6 +36,8 @@ namespace Ixnomex.CloudPrinter.Shared.Models.Enums
         LastTransaction,
         PrintTibuskvitto,
         PrintOpenservice,
+        DownloadSoftware,
+        DownloadDataset,
         CancelPaymentRequest = Cancel,
         Abort = Cancel,
         CancelLastAction = Cancel,
