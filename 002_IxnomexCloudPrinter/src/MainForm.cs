@@ -7,6 +7,7 @@ using Ixnomex.CloudPrinter.Shared.Interfaces;
 using Ixnomex.CloudPrinter.Shared.Models;
 using Ixnomex.CloudPrinter.Shared.Models.Enums;
 using Ixnomex.CloudPrinter.Shared.Models.UI;
+using CustomEventArgs = Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs;
 using EO.Pdf;
 using Nets.Integration;
 using Nets.Integration.Helpers;
@@ -104,6 +105,7 @@ namespace Ixnomex.CloudPrinter
 
             cbTerminalOperator.Items.Add(new ComboItem(0, "Ingen"));
             cbTerminalOperator.Items.Add(new ComboItem((int)PaymentTerminalOperator.Danpos, PaymentTerminalOperator.Danpos.ToString()));
+            cbTerminalOperator.Items.Add(new ComboItem((int)PaymentTerminalOperator.Verifone, PaymentTerminalOperator.Verifone.ToString()));
 
             // The index is used as the operator key; this only lines up while item order matches
             // the enum values (index 0 is "Ingen").
@@ -118,8 +120,12 @@ namespace Ixnomex.CloudPrinter
             // to settings.
             IsPaymentTerminalsLoaded = true;
 
+            // The new-row placeholder is off while the rows go in: Mono's grid moves onto it on the first add
+            // and fails.
+            dataGridViewPaymentTerminals.AllowUserToAddRows = false;
             if (paymentTerminals.Any())
                 paymentTerminals.ForEach((paymentTerminal) => { paymentTerminalBindingSource.List.Add(paymentTerminal); });
+            dataGridViewPaymentTerminals.AllowUserToAddRows = true;
 
             InitTerminalInterface();
 
@@ -545,6 +551,8 @@ namespace Ixnomex.CloudPrinter
                 }
                 rowCount++;
             }
+            // Mono's grid opens the first cell's editor (EditOnEnter) before its name is in; closing it shows the name.
+            dataGridView1.CancelEdit();
         }
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
@@ -964,9 +972,9 @@ namespace Ixnomex.CloudPrinter
         /// </summary>
         private static async Task<bool> HandleCancelPaymentRequest(ActionRequest actionRequest)
         {
-            if (!string.IsNullOrWhiteSpace(ApplicationSettings.Default.DanplannerPendingPaymentRequest))
+            if (!string.IsNullOrWhiteSpace(ApplicationSettings.Default.ObsarenPendingPaymentRequest))
             {
-                var pendingActionRequest = JsonConvert.DeserializeObject<ActionRequest>(ApplicationSettings.Default.DanplannerPendingPaymentRequest);
+                var pendingActionRequest = JsonConvert.DeserializeObject<ActionRequest>(ApplicationSettings.Default.ObsarenPendingPaymentRequest);
                 if (pendingActionRequest?.ExternalRequestId == actionRequest.ExternalRequestId)
                 {
                     if (ApplicationSettings.Default.DanplannerPaymentTerminalOperator == (int)PaymentTerminalOperator.Danpos)
