@@ -58,6 +58,11 @@ namespace Ixnomex.Tests
                 Assert.Empty(Directory.GetFiles(input));
 
                 Assert.True(image.Visible);
+
+                modes.SelectedIndex = 0;
+                Assert.Equal("Color", ApplicationSettings.Default.PlustekMode);
+                Find<Button>(form, "btnCalibrateScanner").PerformClick();
+                Assert.True(WaitFor(() => Find<TextBox>(form, "txtScannerLog").Text.StartsWith("Kalibrering udført")));
                 Find<CheckBox>(form, "cbUserScanner").Checked = false;
                 Assert.False(image.Visible);
 

@@ -99,7 +99,7 @@ namespace Ixnomex.CloudPrinter
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("")]
+        [DefaultSettingValue("Color")]
         public string PlustekMode
         {
             get { return (string)this[nameof(PlustekMode)]; }
