@@ -7,7 +7,9 @@ hosts="www.resellerportal.example scanapi.obsaren.dk booking.localtest"
 dir=out/certs
 mkdir -p "$dir"
 if [ ! -f "$dir/ca.crt" ]; then
-  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=Cloud stand-in test CA" \
+  # A name of its own for each CA: Mono's store files certificates by subject hash, and when a CA of the same name
+  # replaces another, update-ca-certificates leaves Mono with neither.
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=Cloud stand-in test CA $(date +%s%N)" \
     -keyout "$dir/ca.key" -out "$dir/ca.crt" 2>/dev/null
   rm -f "$dir/server.pfx"
 fi
