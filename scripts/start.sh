@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
-# Installs what is needed, builds the program and starts it (under Xvfb when there is no display).
+# Installs what is needed, starts the cloud stand-in server, builds the program and starts it (under Xvfb when there is no display).
 set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
+bash scripts/server.sh
 dotnet build 002_IxnomexCloudPrinter/Ixnomex.CloudPrinter.csproj -v q -nologo
 cd 002_IxnomexCloudPrinter/bin/Debug/net48
 if [ -n "${DISPLAY:-}" ]; then exec mono Ixnomex.CloudPrinter.exe; fi
