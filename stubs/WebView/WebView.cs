@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace VELTELIX.WebBrowser
 {
-    class WebView : RichTextBox
+    public class WebView : RichTextBox
     {
         public WebView()
         {
