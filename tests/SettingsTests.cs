@@ -146,7 +146,7 @@ namespace Ixnomex.Tests
             }
         }
 
-        // Answers the closing question from inside its modal loop and gives back the question.
+        // Answers each closing question (Stop asks every open main window) from inside its modal loop; gives back the question.
         private static string Answer(DialogResult answer, Action close)
         {
             string question = null;
@@ -156,7 +156,6 @@ namespace Ixnomex.Tests
                 var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Stop");
                 if (box == null)
                     return;
-                timer.Stop();
                 question = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
                 box.DialogResult = answer;
             };
