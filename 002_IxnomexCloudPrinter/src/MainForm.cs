@@ -116,13 +116,14 @@ namespace Ixnomex.CloudPrinter
             NetsTerminal.Instance.TerminalConnectionStatusChanged += Nets_TerminalConnectionStatusChanged;
             VerifoneTerminal.Instance.TerminalConnectionStatusChanged += Verifone_TerminalConnectionStatusChanged;
 
+            // The new-row placeholder is off while the rows go in: Mono's grid moves onto it on the first add
+            // and fails. Turned off before the list is saved on changes: removing the placeholder raises RowsRemoved.
+            dataGridViewPaymentTerminals.AllowUserToAddRows = false;
+
             // Set before the rows are added, so each added row or edit also writes the list back
             // to settings.
             IsPaymentTerminalsLoaded = true;
 
-            // The new-row placeholder is off while the rows go in: Mono's grid moves onto it on the first add
-            // and fails.
-            dataGridViewPaymentTerminals.AllowUserToAddRows = false;
             if (paymentTerminals.Any())
                 paymentTerminals.ForEach((paymentTerminal) => { paymentTerminalBindingSource.List.Add(paymentTerminal); });
             dataGridViewPaymentTerminals.AllowUserToAddRows = true;
@@ -642,7 +643,8 @@ namespace Ixnomex.CloudPrinter
             if (!dataGridView1.Columns[e.ColumnIndex].ReadOnly && e.ColumnIndex > 0)
             {
                 dataGridView1.CurrentCell.Value = dataGridView1.CurrentCell.FormattedValue.ToString() == "True" ? false : true;
-                dataGridView1.RefreshEdit();
+                // Mono's checkbox cell has no editing control and RefreshEdit throws there; the new value shows without it.
+                try { dataGridView1.RefreshEdit(); } catch (InvalidOperationException) { }
 
             }
 
