@@ -5,6 +5,7 @@ using System.Drawing.Printing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Ixnomex.CloudPrinter.Shared.Helpers;
 using Ixnomex.CloudPrinter.Shared.Interfaces;
 using Ixnomex.CloudPrinter.Shared.Models;
 using Ixnomex.CloudPrinter.Shared.Models.Enums;
@@ -22,6 +23,8 @@ namespace Verifone.Integration.Forms
             _settingsRepository = settingsRepository;
             InitializeComponent();
             Init();
+            // Attached after Init has selected the saved printer, so only a user's pick is saved.
+            cbPrinter.SelectedIndexChanged += cbPrinter_SelectedIndexChanged;
 
             // The terminal is a shared instance, and its events fire from other threads. The
             // handlers therefore marshal to the UI thread through Invoke.
@@ -174,6 +177,11 @@ namespace Verifone.Integration.Forms
             // Runs on every keystroke, so partial paths are stored while the user types.
             // ReprintReceipt reads the value from the store, not from the text box.
             _settingsRepository.Update<string>("LogFolderPath", txtLogFolder.Text);
+        }
+
+        private void cbPrinter_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            _settingsRepository.Update<string>("ReceiptPrinter", cbPrinter.SelectedItem.ToString());
         }
 
         #endregion
@@ -332,6 +340,11 @@ namespace Verifone.Integration.Forms
             // Clears only the input fields. Nothing is sent to the terminal.
             txtPurchaseAmount.Clear();
             txtCashbackAmount.Clear();
+        }
+
+        private void btnPrint_Click(object sender, EventArgs e)
+        {
+            PrintHelper.Print(txtReceiptText.Text);
         }
 
         private void btnClearReceipt_Click(object sender, EventArgs e)
@@ -692,6 +705,7 @@ namespace Verifone.Integration.Forms
             this.btnPrint.TabIndex = 32;
             this.btnPrint.Text = "Udskriv";
             this.btnPrint.UseVisualStyleBackColor = true;
+            this.btnPrint.Click += new System.EventHandler(this.btnPrint_Click);
             // btnClearReceipt
             this.btnClearReceipt.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.btnClearReceipt.Location = new System.Drawing.Point(338, 500);

@@ -221,6 +221,8 @@ namespace Verifone.Integration.Helpers
                 case CloudAction.PrintTibuskvitto:
                 case CloudAction.PrintOpenservice:
                 case CloudAction.PrintAdmreceipt:
+                case CloudAction.XReport:
+                case CloudAction.ZReport:
                     return await AdministrationActionAsync(request);
                 case CloudAction.Reconcile:
                     return await ReconcileAsync(request);
