@@ -11,8 +11,10 @@ namespace Verifone.Integration.Helpers
 
         public static bool LogToFile(string logFolder, string logFile, string source, string logEntry, bool prefixDateToFileName = true, bool isReceipt = false)
         {
-            // Blocks the calling thread until the async write finishes; returns the same bool.
-            return LogToFileAsync(logFolder, logFile, source, logEntry, prefixDateToFileName, isReceipt).ConfigureAwait(true).GetAwaiter().GetResult();
+            // Blocks the calling thread until the async write finishes; returns the same bool. The
+            // write runs on the thread pool, so its awaits never wait on this blocked thread's
+            // synchronization context (a WinForms one once a message box was shown on it).
+            return Task.Run(() => LogToFileAsync(logFolder, logFile, source, logEntry, prefixDateToFileName, isReceipt)).ConfigureAwait(true).GetAwaiter().GetResult();
         }
 
         public static async Task<bool> LogToFileAsync(string logFolder, string logFile, string source, string logEntry, bool prefixDateToFileName = true, bool isReceipt = false)
