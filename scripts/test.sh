@@ -5,4 +5,4 @@ cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 bash scripts/server.sh
 dotnet build Ixnomex.CloudPrinter.sln -v q -nologo
-xvfb-run -a dotnet test tests/Ixnomex.Tests.csproj --no-build -nologo
+xvfb-run -a dotnet test tests/Ixnomex.Tests.csproj --no-build -nologo --blame-hang-timeout 5m --blame-hang-dump-type none

@@ -119,7 +119,7 @@ namespace Ixnomex.Tests
 
         private static int Mark() => CloudProgram.Received().Count;
 
-        private static string Token() => "T" + Guid.NewGuid().ToString("N").Substring(0, 10);
+        private static string Token() => "T" + new Random().Next(100000000, 999999999);
 
         [Fact]
         public void RegistersPrintersAndTerminalsAndTitlesTurnGreen_AWrongKeyIsRefusedAndTriedAgain()

@@ -87,7 +87,7 @@ namespace Ixnomex.Tests
         public void PrintsTheTextOnThePdfPrinter()
         {
             var viewer = new PdfViewer();
-            string token = "Token" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string token = "Token" + new Random().Next(10000000, 99999999);
             viewer.Load(Pdf("Printed " + token), "p.pdf").Wait();
             var started = DateTime.Now.AddSeconds(-1);
             viewer.Print(new PrinterSettings { PrinterName = "PDF" }).Wait();
