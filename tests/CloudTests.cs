@@ -301,5 +301,33 @@ namespace Ixnomex.Tests
             Assert.False((bool)cancel["IsSuccess"]);
             Assert.Equal("Baxi-Afbrudt", (string)cancel["ResponseMessage"]);
         }
+
+        [Fact]
+        public void VerifonePaymentFromTheBookingSocketReportsItsResult_ACancelForItsIdAbortsIt()
+        {
+            int paid = new Random().Next(800000, 900000), cancelled = paid + 1;
+            var verifone = Verifone.Integration.Helpers.VerifoneTerminal.Instance;
+            verifone.ExecuteTerminalAction(new ActionRequest { CloudAction = Ixnomex.CloudPrinter.Shared.Models.Enums.CloudAction.OpenTerminal });
+            ApplicationSettings.Default.DanplannerPaymentTerminalOperator = 2;
+            try
+            {
+                var from = Mark();
+                CloudProgram.Send(new { CloudAction = "RequestPayment", Amount = 60m, ExternalRequestId = paid, EmployeeId = 6 });
+                var result = CloudProgram.WaitFor(from, o => (string)o["path"] == $"/api/ExternalRequest/{paid}")["body"];
+                Assert.True((bool)result["IsSuccess"]);
+                Assert.Contains("GODKENDT", (string)result["Receipt"]);
+
+                from = Mark();
+                CloudProgram.Send(new { CloudAction = "RequestPayment", Amount = 40m, ExternalRequestId = cancelled, EmployeeId = 6 });
+                Thread.Sleep(300);
+                CloudProgram.Send(new { CloudAction = "CancelPaymentRequest", ExternalRequestId = cancelled });
+                Assert.False((bool)CloudProgram.WaitFor(from, o => (string)o["path"] == $"/api/ExternalRequest/{cancelled}")["body"]["IsSuccess"]);
+            }
+            finally
+            {
+                ApplicationSettings.Default.DanplannerPaymentTerminalOperator = 1;
+                verifone.ExecuteTerminalAction(new ActionRequest { CloudAction = Ixnomex.CloudPrinter.Shared.Models.Enums.CloudAction.CloseTerminal });
+            }
+        }
     }
 }
