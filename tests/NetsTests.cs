@@ -201,5 +201,38 @@ namespace Ixnomex.Tests
             _w.WaitFor("txtReceiptText", "SOFTWARE HENTET");
             _w.OnUi(() => { list.FindForm().Close(); return 0; });
         }
+
+        [Fact]
+        public void UdskrivPrintsTheShownReceiptAndTheSettingsShowAgainWhenReopened()
+        {
+            _w.OnUi(() => ((ComboBox)_w.Find("cbPrinter")).SelectedItem = "PDF");
+            _w.OnUi(() => ((CheckBox)_w.Find("cbAutoPrint")).Checked = true);
+            var token = "Kvittering " + new Random().Next(10000000, 99999999);
+            _w.Set("txtReceiptText", token);
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            var before = DateTime.Now.AddSeconds(-1);
+            _w.Click("btnPrint");
+            string printed = null;
+            NetsWindow.Until(() => (printed = Directory.GetFiles(folder, "*.pdf").Where(f => File.GetLastWriteTime(f) > before).Select(PdfText).FirstOrDefault(t => t.Contains(token))) != null);
+            Assert.NotNull(printed);
+
+            var reopened = _w.OnUi(() => { var form = new NetsECRForm(_w.Settings, null); form.Show(); return form; });
+            try
+            {
+                Assert.Equal(_w.LogFolder, _w.OnUi(() => reopened.Controls.Find("txtNetsLogFolder", true).Single().Text));
+                Assert.Equal("PDF", _w.OnUi(() => ((ComboBox)reopened.Controls.Find("cbPrinter", true).Single()).SelectedItem));
+                Assert.True(_w.OnUi(() => ((CheckBox)reopened.Controls.Find("cbAutoPrint", true).Single()).Checked));
+            }
+            finally
+            {
+                _w.OnUi(() => { reopened.Close(); _w.Settings.Update("AutoPrint", false); _w.Settings.Update("ReceiptPrinter", ""); return 0; });
+            }
+        }
+
+        private static string PdfText(string file)
+        {
+            using (var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", $"\"{file}\" -") { UseShellExecute = false, RedirectStandardOutput = true }))
+                return process.StandardOutput.ReadToEnd();
+        }
     }
 }
