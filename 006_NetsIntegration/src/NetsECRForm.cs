@@ -255,6 +255,18 @@ namespace Nets.Integration
                 .ConfigureAwait(true).GetAwaiter().GetResult();
         }
 
+        private void DownloadSoftware()
+        {
+            NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.DownloadSoftware })
+                .ConfigureAwait(true).GetAwaiter().GetResult();
+        }
+
+        private void DownloadDataset()
+        {
+            NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.DownloadDataset })
+                .ConfigureAwait(true).GetAwaiter().GetResult();
+        }
+
         private void cbPrinter_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Skips the SelectedIndexChanged raised while InitSettings builds the list. Only a
@@ -312,13 +324,13 @@ namespace Nets.Integration
 
         private void btnDownloadSoftware_Click(object sender, EventArgs e)
         {
-            Thread thread = new Thread(() => NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.DownloadSoftware }).ConfigureAwait(true).GetAwaiter().GetResult());
+            Thread thread = new Thread(DownloadSoftware);
             thread.Start();
         }
 
         private void btnDownloadDataset_Click(object sender, EventArgs e)
         {
-            Thread thread = new Thread(() => NetsTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest { CloudAction = CloudAction.DownloadDataset }).ConfigureAwait(true).GetAwaiter().GetResult());
+            Thread thread = new Thread(DownloadDataset);
             thread.Start();
         }
 
