@@ -85,6 +85,18 @@ namespace Ixnomex.Tests
         }
 
         [Fact]
+        public void SavesFromSeveralThreadsAtOnceKeepEachSettingAndEachDefault()
+        {
+            // A first start: no user.config yet, and new instances that read it as each start does.
+            foreach (string file in Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "user.config", SearchOption.AllDirectories).Where(f => f.Contains("Ixnomex.Tests")))
+                File.Delete(file);
+            var settings = new ApplicationSettings { Identifier = "Kasse 3" };
+            Parallel.For(0, 8, i => settings.Save());
+            var saved = new ApplicationSettings();
+            Assert.Equal(new object[] { "Kasse 3", "Color" }, new object[] { saved.Identifier, saved.PlustekMode });
+        }
+
+        [Fact]
         public async Task ServerBoxesAreSavedOnLeavingAndAChangedIdConnects()
         {
             FreshSettings();

@@ -10,6 +10,25 @@ namespace Ixnomex.CloudPrinter
     {
         public static ApplicationSettings Default { get; } = (ApplicationSettings)Synchronized(new ApplicationSettings());
 
+        private static readonly object saveLock = new object();
+
+        /// <summary>
+        /// Saves one at a time: the scanner's device lookup saves from a pool thread while the UI thread saves, and
+        /// under Mono two saves at once leave user.config empty. Mono writes a setting that still holds its default
+        /// without its value, so each setting is given its value first.
+        /// </summary>
+        public override void Save()
+        {
+            lock (saveLock)
+            {
+                foreach (SettingsProperty property in Properties)
+                {
+                    this[property.Name] = this[property.Name];
+                }
+                base.Save();
+            }
+        }
+
         [UserScopedSetting]
         [DefaultSettingValue("")]
         public string Identifier
