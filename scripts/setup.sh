@@ -12,3 +12,5 @@ fi
 pgrep -x cupsd >/dev/null || cupsd
 for i in $(seq 1 20); do lpstat -r >/dev/null 2>&1 && break; sleep 0.5; done
 lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -E -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd
+# CUPS-PDF makes the folder with its first job; the tests look in it before that.
+mkdir -p "$HOME/PDF"
