@@ -32,7 +32,7 @@ namespace Ixnomex.Tests
             string input = Path.Combine(Path.GetTempPath(), "scanner-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(input);
             Environment.SetEnvironmentVariable("SCANNER_INPUT", input);
-            ApplicationSettings.Default.Reset();
+            SettingsTests.FreshSettings();
             ApplicationSettings.Default.PlustekMode = "Gray";
             using (var form = new MainForm())
             {
@@ -74,9 +74,10 @@ namespace Ixnomex.Tests
             using (var form = new MainForm())
             {
                 form.Show();
-                Find<TabControl>(form, "tabControl1").SelectedIndex = 2;
                 var scanners = Find<ComboBox>(form, "ddlScanners");
                 Assert.True(WaitFor(() => (scanners.SelectedItem as ListItem)?.Text == "Ingen Scanner"), "none " + scanners.Items.Count + " " + scanners.SelectedIndex);
+                // The tab is shown once the lookup has filled it: Mono runs queued updates while it makes the tab's controls.
+                Find<TabControl>(form, "tabControl1").SelectedIndex = 2;
                 Assert.True(WaitFor(() => Find<Button>(form, "btnReInitScanner").Visible), "reinit");
                 form.Hide();
             }

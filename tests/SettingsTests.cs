@@ -24,7 +24,7 @@ namespace Ixnomex.Tests
         private static ApplicationSettings Settings => ApplicationSettings.Default;
 
         // Mono's Reset leaves the saved values in place until they have been read once.
-        private static void FreshSettings()
+        internal static void FreshSettings()
         {
             _ = Settings.Identifier;
             Settings.Reset();

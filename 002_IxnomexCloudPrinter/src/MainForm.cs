@@ -1146,49 +1146,53 @@ namespace Ixnomex.CloudPrinter
             {
                 List<string> ret = PlustekScannerHelper.Instance.GetScanners();
 
-                ddlScanners.DisplayMember = "Text";
-                ddlScanners.ValueMember = "Key";
-                if (ret != null)
+                // The list and the tab are filled on the UI thread: under Mono a write from this thread races its painting.
+                BeginInvoke(new MethodInvoker(() =>
                 {
-                    ddlScanners.Items.Clear();
-                    BindingSource bs = new BindingSource(PlustekScannerHelper.Instance.ScannerTypes, null);
-                    foreach (ListItem scannerType in bs)
+                    ddlScanners.DisplayMember = "Text";
+                    ddlScanners.ValueMember = "Key";
+                    if (ret != null)
                     {
-                        foreach (var device in ret.ToArray())
+                        ddlScanners.Items.Clear();
+                        BindingSource bs = new BindingSource(PlustekScannerHelper.Instance.ScannerTypes, null);
+                        foreach (ListItem scannerType in bs)
                         {
-                            if (scannerType.Key == device)
+                            foreach (var device in ret.ToArray())
                             {
-                                ddlScanners.Items.Add(scannerType);
-                                if (ApplicationSettings.Default.PlustekDeviceName != null && device == ApplicationSettings.Default.PlustekDeviceName)
+                                if (scannerType.Key == device)
                                 {
-                                    ddlScanners.SelectedItem = scannerType;
+                                    ddlScanners.Items.Add(scannerType);
+                                    if (ApplicationSettings.Default.PlustekDeviceName != null && device == ApplicationSettings.Default.PlustekDeviceName)
+                                    {
+                                        ddlScanners.SelectedItem = scannerType;
+                                    }
                                 }
                             }
                         }
-                    }
-                    // Whatever matched the saved name above, the first entry ends up selected.
-                    ddlScanners.SelectedIndex = 0;
-                    btnReInitScanner.Visible = false;
-                    ddlScannerFormat.Visible = true;
-                    btnCalibrateScanner.Visible = true;
-                    ddlScannerFormat.Visible = true;
-                    txtScannerLog.Visible = true;
-                    label10.Visible = true;
+                        // Whatever matched the saved name above, the first entry ends up selected.
+                        ddlScanners.SelectedIndex = 0;
+                        btnReInitScanner.Visible = false;
+                        ddlScannerFormat.Visible = true;
+                        btnCalibrateScanner.Visible = true;
+                        ddlScannerFormat.Visible = true;
+                        txtScannerLog.Visible = true;
+                        label10.Visible = true;
 
-                    PlustekScannerHelper.Instance.SetScannerProperties();
-                    PlustekScannerHelper.Instance.ScannerStart();
-                }
-                else
-                {
-                    ddlScanners.Items.Add(new ListItem() { Key = "none", Text = "Ingen Scanner" });
-                    ddlScanners.SelectedIndex = 0;
-                    ddlScannerFormat.Items.Clear();
-                    btnCalibrateScanner.Visible = false;
-                    ddlScannerFormat.Visible = false;
-                    txtScannerLog.Visible = false;
-                    label10.Visible = false;
-                    btnReInitScanner.Visible = true;
-                }
+                        PlustekScannerHelper.Instance.SetScannerProperties();
+                        PlustekScannerHelper.Instance.ScannerStart();
+                    }
+                    else
+                    {
+                        ddlScanners.Items.Add(new ListItem() { Key = "none", Text = "Ingen Scanner" });
+                        ddlScanners.SelectedIndex = 0;
+                        ddlScannerFormat.Items.Clear();
+                        btnCalibrateScanner.Visible = false;
+                        ddlScannerFormat.Visible = false;
+                        txtScannerLog.Visible = false;
+                        label10.Visible = false;
+                        btnReInitScanner.Visible = true;
+                    }
+                }));
             });
         }
 
@@ -1275,6 +1279,9 @@ namespace Ixnomex.CloudPrinter
             {
                 if (args != null)
                 {
+                    // Mono lets the write through from another thread, where it races the UI thread's painting.
+                    if (_Form.InvokeRequired)
+                        throw new InvalidOperationException("Cross-thread operation");
                     _Form.txtScannerLog.Text = args.Message + Environment.NewLine + _Form.txtScannerLog.Text;
                 }
             }
