@@ -13,10 +13,28 @@ namespace Ixnomex.CloudPrinter
         private static readonly object saveLock = new object();
 
         /// <summary>
-        /// Saves one at a time: the scanner's device lookup saves from a pool thread while the UI thread saves, and
-        /// under Mono two saves at once leave user.config empty. Mono writes a setting that still holds its default
-        /// without its value, so each setting is given its value first.
+        /// Reads, sets and saves one at a time: the terminals read, set and save from their own threads while the UI
+        /// thread does, and under Mono two saves at once leave user.config empty and two first reads fill the values at
+        /// once. Mono writes a setting that still holds its default without its value, so each is given its value first.
         /// </summary>
+        public override object this[string propertyName]
+        {
+            get
+            {
+                lock (saveLock)
+                {
+                    return base[propertyName];
+                }
+            }
+            set
+            {
+                lock (saveLock)
+                {
+                    base[propertyName] = value;
+                }
+            }
+        }
+
         public override void Save()
         {
             lock (saveLock)
