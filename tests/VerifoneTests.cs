@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -21,8 +22,22 @@ namespace Ixnomex.Tests
     /// The Verifone ECR window on the stand-in terminal, joined as MainForm joins them. The window
     /// runs on its own UI thread, so the terminal's events reach it through Invoke.
     /// </summary>
-    public class VerifoneTests
+    public class VerifoneTests : IClassFixture<VerifoneTests.Window>
     {
+        /// <summary>
+        /// Takes the class's windows off the terminal's events when the class is done (the window itself keeps them): once
+        /// another test's Stop has closed the windows, a later event's Invoke to them waits for good under Mono.
+        /// </summary>
+        public class Window : IDisposable
+        {
+            public void Dispose()
+            {
+                foreach (var field in typeof(VerifoneTerminal).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+                    if (field.GetValue(VerifoneTerminal.Instance) is Delegate handlers)
+                        field.SetValue(VerifoneTerminal.Instance, handlers.GetInvocationList().Where(h => !(h.Target is VerifoneECRForm)).Aggregate((Delegate)null, Delegate.Combine));
+            }
+        }
+
         static readonly string LogFolder = Path.Combine(Path.GetTempPath(), "verifone-tests");
         static readonly SettingsRepository Settings = new SettingsRepository(ApplicationSettings.Default);
         static VerifoneECRForm _form;
