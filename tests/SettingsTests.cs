@@ -11,7 +11,9 @@ using Ixnomex.CloudPrinter.Helpers;
 using Ixnomex.CloudPrinter.Repositories;
 using Ixnomex.CloudPrinter.Shared.Helpers;
 using Ixnomex.CloudPrinter.Shared.Models;
+using Ixnomex.CloudPrinter.Shared.Models.Enums;
 using Newtonsoft.Json;
+using Verifone.Integration.Helpers;
 using Xunit;
 
 namespace Ixnomex.Tests
@@ -156,6 +158,11 @@ namespace Ixnomex.Tests
                 Assert.Equal(new object[] { "Kasse", "/tmp/command.txt" }, new[] { row.Cells[0].Value, row.Cells[2].Value });
                 form.Hide();
             }
+
+            // The start logs in to the Verifone terminal in the background; logged out again, as the next tests start without it.
+            var verifone = (VerifoneTerminal)VerifoneTerminal.Instance;
+            Assert.True(CloudProgram.Until(() => verifone.TerminalConnected));
+            verifone.ExecuteTerminalAction(new ActionRequest { CloudAction = CloudAction.CloseTerminal });
         }
 
         // Answers each closing question (Stop asks every open main window) from inside its modal loop; gives back the question.
@@ -208,18 +215,19 @@ namespace Ixnomex.Tests
             File.WriteAllText(command, "");
             File.WriteAllText(answer, "");
             Settings.DanplannerPaymentTerminals = JsonConvert.SerializeObject(new[] { new PaymentTerminal { Name = "Kasse", CommandFilePath = command, AnswerFilePath = answer } });
+            // The cloud stand-in server (scripts/server.sh) takes the result.
+            Settings.DanbookingHost = "booking.localtest";
+            Settings.DanbookingApiKey = "booking-test-key";
             HttpClientHelper.Init(new SettingsRepository(Settings));
 
             var terminal = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FileTerminal.exe")}\" \"{command}\" \"{answer}\"") { UseShellExecute = false, RedirectStandardOutput = true });
             try
             {
                 terminal.StandardOutput.ReadLine();
-                // Step 3 means the answer is read; the post to the booking server follows, and with none there it is
-                // retried for a minute, so the test does not wait for it.
-                VerifonePaymentTerminalHelper.MakePayment(new ActionRequest { PrinterName = "Kasse", Amount = 12.50m, ExternalRequestId = 42 });
-                await Until(() => Settings.ObsarenPaymentTerminalCurrentStep == 3);
+                // Step 4: the answer is read and posted to the booking server.
+                await VerifonePaymentTerminalHelper.MakePayment(new ActionRequest { PrinterName = "Kasse", Amount = 12.50m, ExternalRequestId = 42 });
 
-                Assert.Equal(3, Settings.ObsarenPaymentTerminalCurrentStep);
+                Assert.Equal(4, Settings.ObsarenPaymentTerminalCurrentStep);
                 Assert.Equal("-type Card -amount 1250 -refnr 42", File.ReadAllText(command));
                 Assert.StartsWith("0;0;", File.ReadAllLines(answer)[0]);
             }
