@@ -224,8 +224,9 @@ namespace Ixnomex.Tests
             Click("btnPrint");
             Until(() => Directory.GetFiles("/root/PDF").Except(printed).Any(pdf => PdfText(pdf).Contains(reference)));
 
-            // Kept open (hidden): the window stays subscribed to the terminal's events.
-            var reopened = On(Form, () => { var f = new VerifoneECRForm(Settings, null); f.Show(); f.Hide(); return f; });
+            // Kept open: the window stays subscribed to the terminal's events. Not hidden: under Mono its queued painting
+            // then fails in GDI+ and takes the thread's windows with it.
+            var reopened = On(Form, () => { var f = new VerifoneECRForm(Settings, null); f.Show(); return f; });
             Assert.Equal("PDF", On(Form, () => ((ComboBox)C("cbPrinter", reopened)).SelectedItem));
             Assert.Equal(LogFolder, On(Form, () => C("txtLogFolder", reopened).Text));
             Settings.Update("ReceiptPrinter", "");
