@@ -52,6 +52,9 @@ namespace Ixnomex.CloudPrinter
 
         public PrinterSettings printerSettings = new PrinterSettings();
         private static bool _shutdown = false;
+        // Under Mono, TLS handshakes made at once before any has finished can break TLS for the whole run,
+        // so the registration posts, the program's first HTTPS calls, go one at a time.
+        private static readonly object _registerLock = new object();
         private static MainForm _Form;
 
         private System.Timers.Timer _clearScannerImageTimer = new System.Timers.Timer();
@@ -431,7 +434,11 @@ namespace Ixnomex.CloudPrinter
                     var uri = "https://" + danbaseHost + "/Printer/setup/RegisterPrinter";
                     HttpContent content = new StringContent(JsonConvert.SerializeObject(application), Encoding.UTF8, "application/json");
 
-                    HttpResponseMessage response = client.PostAsync(uri, content).ConfigureAwait(true).GetAwaiter().GetResult();
+                    HttpResponseMessage response;
+                    lock (_registerLock)
+                    {
+                        response = client.PostAsync(uri, content).ConfigureAwait(true).GetAwaiter().GetResult();
+                    }
 
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
@@ -478,7 +485,11 @@ namespace Ixnomex.CloudPrinter
                     var uri = "https://" + ApplicationSettings.Default.DanbookingHost + "/api/CloudPrinterApplications/";
                     HttpContent content = new StringContent(JsonConvert.SerializeObject(application), Encoding.UTF8, "application/json");
 
-                    HttpResponseMessage response = client.PostAsync(uri, content).ConfigureAwait(true).GetAwaiter().GetResult();
+                    HttpResponseMessage response;
+                    lock (_registerLock)
+                    {
+                        response = client.PostAsync(uri, content).ConfigureAwait(true).GetAwaiter().GetResult();
+                    }
 
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
