@@ -220,19 +220,32 @@ namespace Ixnomex.Tests
             Settings.DanbookingApiKey = "booking-test-key";
             HttpClientHelper.Init(new SettingsRepository(Settings));
 
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
             var terminal = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FileTerminal.exe")}\" \"{command}\" \"{answer}\"") { UseShellExecute = false, RedirectStandardOutput = true });
             try
             {
                 terminal.StandardOutput.ReadLine();
-                // Step 4: the answer is read and posted to the booking server.
-                await VerifonePaymentTerminalHelper.MakePayment(new ActionRequest { PrinterName = "Kasse", Amount = 12.50m, ExternalRequestId = 42 });
+                // Step 4: the answer is read and posted to the booking server; the amount has no thousands separator.
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("sv-SE");
+                await VerifonePaymentTerminalHelper.MakePayment(new ActionRequest { PrinterName = "Kasse", Amount = 1234.50m, ExternalRequestId = 42 });
 
                 Assert.Equal(4, Settings.ObsarenPaymentTerminalCurrentStep);
-                Assert.Equal("-type Card -amount 1250 -refnr 42", File.ReadAllText(command));
+                Assert.Equal("-type Card -amount 123450 -refnr 42", File.ReadAllText(command));
                 Assert.StartsWith("0;0;", File.ReadAllLines(answer)[0]);
+
+                // A result the server refused on every try stays at step 3, and the next run reports it.
+                Settings.ObsarenPaymentTerminalCurrentStep = 0;
+                CloudProgram.Post("refuse?count=21");
+                await VerifonePaymentTerminalHelper.MakePayment(new ActionRequest { PrinterName = "Kasse", Amount = 5m, ExternalRequestId = 43 });
+                Assert.Equal(3, Settings.ObsarenPaymentTerminalCurrentStep);
+                int from = CloudProgram.Received().Count;
+                await VerifonePaymentTerminalHelper.MakePayment(new ActionRequest { PrinterName = "Kasse", Amount = 5m, ExternalRequestId = 43 });
+                Assert.Equal(4, Settings.ObsarenPaymentTerminalCurrentStep);
+                Assert.True((bool)CloudProgram.WaitFor(from, o => (string)o["path"] == "/api/ExternalRequest/43")["body"]["IsSuccess"]);
             }
             finally
             {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 terminal.Kill();
             }
         }

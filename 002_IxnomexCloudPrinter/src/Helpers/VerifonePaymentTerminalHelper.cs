@@ -3,6 +3,7 @@ using Ixnomex.CloudPrinter.Shared.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -51,9 +52,9 @@ namespace Ixnomex.CloudPrinter.Helpers
 					answerStep = 3;
 				}
 
-				if (answerStep == 3)
+				// Step 3 stays until the server has taken the result, so a rerun reports it again.
+				if (answerStep == 3 && await UpdateExternalRequest())
 				{
-					await UpdateExternalRequest();
 					ApplicationSettingsHelper.SetObsarenPaymentTerminalCurrentStepTo(4);
 				}
 
@@ -178,7 +179,7 @@ namespace Ixnomex.CloudPrinter.Helpers
 			await Task.Delay(100);
 		}
 
-		private static async Task UpdateExternalRequest()
+		private static async Task<bool> UpdateExternalRequest()
 		{
 			List<string> answerLines = ReadAnswerFileLines();
 
@@ -190,6 +191,8 @@ namespace Ixnomex.CloudPrinter.Helpers
 				Amount = _printRequest.Amount,
 				EmployeeId = _printRequest.EmployeeId
 			});
+
+			return response.IsSuccess;
 		}
 
 		/// <summary>
@@ -263,12 +266,12 @@ namespace Ixnomex.CloudPrinter.Helpers
 		}
 
 		/// <summary>
-		/// N2 follows the current culture. With ',' grouping and '.' decimals, 1234.5 becomes
-		/// "1,234.50" and then "123450".
+		/// N2 in the invariant culture: 1234.5 becomes "1,234.50" and then "123450", whatever the
+		/// current culture groups thousands with.
 		/// </summary>
 		private static string RemoveDecimals(decimal amount)
 		{
-			string amountString = amount.ToString("N2");
+			string amountString = amount.ToString("N2", CultureInfo.InvariantCulture);
 			if (amountString.Contains(","))
 			{
 				amountString = amountString.Replace(",", "");
