@@ -70,6 +70,8 @@ namespace Ixnomex.CloudPrinter.Helpers
 						line = line.Substring(startString.Length);
 						startString = startString.Replace("<*", "").Replace("*>", "");
 						string[] commands = startString.Split('-');
+						if (currentFont != _defaultFont)
+							currentFont.Dispose();
 						currentFont = new Font(_defaultFont.FontFamily, Convert.ToInt32(commands[1]), commands[0] == "B" ? FontStyle.Bold : FontStyle.Regular);
 					}
 				}
@@ -78,8 +80,12 @@ namespace Ixnomex.CloudPrinter.Helpers
 				count++;
 			}
 
-			// A non-null line means the page limit or a page break stopped the loop.
-			if (line != null)
+			if (currentFont != _defaultFont)
+				currentFont.Dispose();
+
+			// A non-null line means the page limit or a page break stopped the loop; a page follows
+			// only while lines are left.
+			if (line != null && _streamToPrint.Peek() >= 0)
 			{
 				ev.HasMorePages = true;
 			}
