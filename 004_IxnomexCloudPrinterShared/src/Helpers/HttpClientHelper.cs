@@ -30,13 +30,13 @@ public static class HttpClientHelper
     {
         try
         {
-            // A new client is made on every call and never disposed.
-            var httpClient = new HttpClient
+            // A new client is made on every call and disposed with its response.
+            using var httpClient = new HttpClient
             {
                 DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("bearer", apiKey) }
             };
 
-            var response = await httpClient.PostAsync(action, new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json"));
+            using var response = await httpClient.PostAsync(action, new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json"));
 
             if (response.StatusCode == HttpStatusCode.Unauthorized)
             {
@@ -67,12 +67,12 @@ public static class HttpClientHelper
     {
         try
         {
-            var httpClient = new HttpClient
+            using var httpClient = new HttpClient
             {
                 DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("bearer", apiKey) }
             };
 
-            var response = await httpClient.PutAsync(action, new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json"));
+            using var response = await httpClient.PutAsync(action, new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json"));
 
             if (response.StatusCode == HttpStatusCode.Unauthorized)
             {

@@ -43,7 +43,8 @@ public static class PrintHelper
             // The text is split again on every page; "a\x0Eb" gives two pages, and a trailing
             // break adds a blank last page.
             string[] texts = text.Split(PAGE_BREAK.ToCharArray());
-            e1.Graphics.DrawString(texts[pageCounter], new Font("Calibri", 9), new SolidBrush(Color.Black),
+            using var font = new Font("Calibri", 9);
+            e1.Graphics.DrawString(texts[pageCounter], font, Brushes.Black,
                 new RectangleF(0, 0, pd.DefaultPageSettings.PrintableArea.Width,
                     pd.DefaultPageSettings.PrintableArea.Height));
 
