@@ -126,15 +126,34 @@ namespace Ixnomex.Tests
             Thread.Sleep(500);
             Assert.Equal("", _w.Text("txtDisplayText"));
 
-            _w.Pay(0, "150", "50");
-            var receipt = _w.WaitFor("txtReceiptText", "GODKENDT");
+            // A machine whose local day is not UTC's at this hour.
+            Environment.SetEnvironmentVariable("TZ", DateTime.UtcNow.Hour < 12 ? "Etc/GMT+12" : "Etc/GMT-14");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                _w.Pay(0, "150", "50");
+                var receipt = _w.WaitFor("txtReceiptText", "GODKENDT");
 
-            Assert.Contains("KØB MED CASHBACK", receipt);
-            Assert.Contains($"HERAF CASHBACK DKK {50m:0.00}", receipt);
-            Assert.Contains("Indsæt kort", _w.Text("txtDisplayText"));
-            var stan = receipt.Split('\n').Single(l => l.StartsWith("STAN/AUTH ")).Substring(10).Trim();
-            Assert.Equal(stan, _w.Settings.Get<string>("ObsarenPaymentTerminalLastTransactionIdentifier"));
-            Assert.Contains(stan, File.ReadAllText(Path.Combine(_w.LogFolder, $"{DateTime.UtcNow:yyyyMMdd}_receipts.txt")));
+                Assert.Contains("KØB MED CASHBACK", receipt);
+                Assert.Contains($"HERAF CASHBACK DKK {50m:0.00}", receipt);
+                Assert.Contains("Indsæt kort", _w.Text("txtDisplayText"));
+                var stan = receipt.Split('\n').Single(l => l.StartsWith("STAN/AUTH ")).Substring(10).Trim();
+                Assert.Equal(stan, _w.Settings.Get<string>("ObsarenPaymentTerminalLastTransactionIdentifier"));
+                Assert.Contains(stan, File.ReadAllText(Path.Combine(_w.LogFolder, $"{DateTime.Now:yyyyMMdd}_receipts.txt")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", null);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
+        public void LoggingFromTheWindowsThreadReturns()
+        {
+            var call = _w.Form.BeginInvoke(new Func<bool>(() => LogHelper.LogToFile(_w.LogFolder, "ui.txt", "Test", "Logged from the window")));
+            Assert.True(call.AsyncWaitHandle.WaitOne(10000));
+            Assert.True((bool)_w.Form.EndInvoke(call));
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace Nets.Integration.Helpers
         {
             // Waiting happens before the try, so the finally only releases a permit that was
             // actually taken.
-            await _semaphore.WaitAsync();
+            await _semaphore.WaitAsync().ConfigureAwait(false);
 
             try
             {
@@ -56,19 +56,17 @@ namespace Nets.Integration.Helpers
                     Directory.CreateDirectory(logFolder);
                 }
 
-                // The date prefix and the log-line timestamp use UTC, but the receipt timestamp
-                // uses local time.
+                // The log-line timestamp uses UTC. The date prefix uses local time, like the receipt
+                // timestamp and the date the receipt picker reads.
                 var today = DateTime.UtcNow;
 
                 // default file name
-                var logFilename = logFile;
+                var logFilename = Path.Combine(logFolder, logFile);
 
                 // if we want to prefix date in the log, then ....
                 if (prefixDateToFileName)
                 {
-                    // Without the prefix, logFile is used as given and is not placed inside
-                    // logFolder.
-                    logFilename = Path.Combine(logFolder, today.ToString("yyyyMMdd") + "_" + logFile);
+                    logFilename = Path.Combine(logFolder, DateTime.Now.ToString("yyyyMMdd") + "_" + logFile);
                 }
 
                 // write, flush to the file
@@ -76,13 +74,13 @@ namespace Nets.Integration.Helpers
                 {
                     if (isReceipt)
                     {
-                        await writer.WriteLineAsync($"*** RECEIPT START ***{Environment.NewLine}{DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss")}{Environment.NewLine}{logEntry}{Environment.NewLine}*** RECEIPT END ***{Environment.NewLine}");
+                        await writer.WriteLineAsync($"*** RECEIPT START ***{Environment.NewLine}{DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss")}{Environment.NewLine}{logEntry}{Environment.NewLine}*** RECEIPT END ***{Environment.NewLine}").ConfigureAwait(false);
                     }
                     else
                     {
-                        await writer.WriteLineAsync($"{today.ToString("dd-MM-yyyy HH:mm:ss:fff")} {source}{Environment.NewLine}{logEntry}{Environment.NewLine}");
+                        await writer.WriteLineAsync($"{today.ToString("dd-MM-yyyy HH:mm:ss:fff")} {source}{Environment.NewLine}{logEntry}{Environment.NewLine}").ConfigureAwait(false);
                     }
-                    await writer.FlushAsync();
+                    await writer.FlushAsync().ConfigureAwait(false);
                 }
 
                 return true;
