@@ -136,7 +136,7 @@ namespace Ixnomex.Tests
 
                 Assert.Contains("KØB MED CASHBACK", receipt);
                 Assert.Contains($"HERAF CASHBACK DKK {50m:0.00}", receipt);
-                Assert.Contains("Indsæt kort", _w.Text("txtDisplayText"));
+                Assert.Contains($"DKK {150m:0.00}\r\nIndsæt kort", _w.Text("txtDisplayText"));
                 var stan = receipt.Split('\n').Single(l => l.StartsWith("STAN/AUTH ")).Substring(10).Trim();
                 Assert.Equal(stan, _w.Settings.Get<string>("ObsarenPaymentTerminalLastTransactionIdentifier"));
                 Assert.Contains(stan, File.ReadAllText(Path.Combine(_w.LogFolder, $"{DateTime.Now:yyyyMMdd}_receipts.txt")));
@@ -146,6 +146,19 @@ namespace Ixnomex.Tests
                 Environment.SetEnvironmentVariable("TZ", null);
                 TimeZoneInfo.ClearCachedData();
             }
+        }
+
+        [Fact]
+        public void APaymentThatThrowsIsShownAndLeavesTheWindowRunning()
+        {
+            _w.Pay(0, "30000000");
+            _w.WaitFor("txtDisplayText", "Int32");
+
+            // The terminal was claimed for the payment; closing and opening it frees it.
+            _w.Click("btnClose");
+            _w.WaitFor("lblConnectionStatus", "Connecting");
+            _w.Click("btnOpen");
+            _w.WaitFor("lblTerminalStatus", "Ready");
         }
 
         [Fact]

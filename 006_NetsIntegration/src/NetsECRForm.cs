@@ -56,7 +56,7 @@ namespace Nets.Integration
             txtDisplayText.Invoke(new MethodInvoker(delegate {
                 // Prepends, so the newest message is on top with a blank line between messages. A
                 // multiline TextBox only breaks lines on "\r\n".
-                txtDisplayText.Text = e.Text?.Replace("\n", "\r\n")?.Replace("\r", "\r\n") + Environment.NewLine + Environment.NewLine + txtDisplayText.Text;
+                txtDisplayText.Text = e.Text?.Replace("\r\n", "\n")?.Replace("\r", "\n")?.Replace("\n", "\r\n") + Environment.NewLine + Environment.NewLine + txtDisplayText.Text;
             }));
         }
 
@@ -204,8 +204,8 @@ namespace Nets.Integration
                 };
 
                 // The async lambda lets the thread finish at its first await. The rest of the
-                // request runs on pool threads, and nothing here observes the result or any
-                // exception.
+                // request runs on pool threads, and MakePayment shows any exception in the display
+                // box.
                 Thread thread = new Thread(async () => await MakePayment(action));
                 thread.Start();
             }
@@ -287,7 +287,14 @@ namespace Nets.Integration
 
         private async Task MakePayment(ActionRequest request)
         {
-            await NetsTerminal.Instance.ExecuteTerminalActionAsync(request);
+            try
+            {
+                await NetsTerminal.Instance.ExecuteTerminalActionAsync(request);
+            }
+            catch (Exception ex)
+            {
+                Instance_ShowDisplayMessageEvent(this, new TextEventArgs(ex.Message));
+            }
         }
 
         private void NetsECRForm_Load(object sender, EventArgs e)
