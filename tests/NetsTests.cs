@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Ixnomex.CloudPrinter;
@@ -159,6 +160,34 @@ namespace Ixnomex.Tests
             _w.WaitFor("lblConnectionStatus", "Connecting");
             _w.Click("btnOpen");
             _w.WaitFor("lblTerminalStatus", "Ready");
+        }
+
+        [Fact]
+        public void ATerminalThatDropsSettlesThePaymentAndConnectsAgain()
+        {
+            var baxi = (BBS.BAXI.BaxiCtrl)typeof(NetsTerminal).GetField("_baxi", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+            // Dropped while idle: the window still counts it open, and the terminal refuses the transfer.
+            baxi.Close();
+            _w.Pay(0, "10");
+            _w.WaitFor("txtDisplayText", "7001: Terminal is not open");
+            NetsWindow.Until(() => _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep") == 0);
+            Assert.Equal(0, _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep"));
+            Assert.Equal("", _w.Settings.Get<string>("ObsarenPendingPaymentRequest"));
+            _w.Click("btnClose");
+            _w.WaitFor("lblConnectionStatus", "Connecting");
+            _w.Click("btnOpen");
+            _w.WaitFor("lblTerminalStatus", "Ready");
+
+            // Dropped while a payment waits for the card: the error connects again and the payment is settled.
+            _w.Pay(0, "20");
+            _w.WaitFor("txtDisplayText", "Indsæt kort");
+            baxi.Close();
+            _w.WaitFor("lblConnectionStatus", "Connecting");
+            _w.WaitFor("lblConnectionStatus", "Connected");
+            _w.WaitFor("lblTerminalStatus", "Ready");
+            NetsWindow.Until(() => _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep") == 0);
+            Assert.Equal(0, _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep"));
         }
 
         [Fact]

@@ -629,6 +629,12 @@ namespace Nets.Integration.Helpers
                 _receipts = new List<string>();
 
                 await HandleBaxiActionResult(result, AdmCode.PAYMENT);
+
+                // A rejected call gets no callback, so the request is reported and Step reset here.
+                if (result == 0)
+                {
+                    CleanupTransaction(false, _baxi.MethodRejectInfo, "", null, LastTransactionIdentifier);
+                }
             }
             catch (Exception)
             {
@@ -929,8 +935,10 @@ namespace Nets.Integration.Helpers
         {
             LogHelper.LogToFileAsync(_settingsRepository.Get<string>("LogFolderPath"), EVENT_LOG_FILENAME, "OnError", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            // Connection state is dropped only when the control reports it is closed. An error on
-            // an open connection only releases the waiting call.
+            // The waiting call is released first, so it frees the semaphore that the reconnect
+            // below needs. Connection state is dropped only when the control reports it is closed.
+            _await = false;
+
             if (!_baxi.IsOpen())
             {
                 TerminalReadyForTransaction = false;
@@ -943,8 +951,6 @@ namespace Nets.Integration.Helpers
                     ConnectToTerminalAsync().ConfigureAwait(true).GetAwaiter().GetResult();
                 }
             }
-
-            _await = false;
         }
 
         private void Baxi_OnTerminalReady(object sender, TerminalReadyEventArgs args)
