@@ -435,7 +435,7 @@ namespace Nets.Integration.Helpers
                 }
                 catch (Exception ex)
                 {
-
+                    await LogHelper.LogToFileAsync(_settingsRepository.Get<string>("LogFolderPath"), EVENT_LOG_FILENAME, "OpenConnection", ex.ToString());
                 }
                 finally
                 {
@@ -516,7 +516,9 @@ namespace Nets.Integration.Helpers
             }
             catch (Exception ex)
             {
+                OnShowDisplayMessage(ex.Message);
 
+                TerminalReadyForTransaction = true;
             }
             finally
             {
@@ -758,10 +760,10 @@ namespace Nets.Integration.Helpers
 
             var response = RetryUpdateExternalRequest(request).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            // When the server does not accept the result, the terminal prints the latest
+            // When the server does not accept the result, a connected terminal prints the latest
             // transaction again so that a paper record still exists. allowInterupt is passed
             // because callers may already hold the semaphore.
-            if (!response.IsSuccess)
+            if (!response.IsSuccess && TerminalConnection)
             {
                 ExecuteAdminActionAsync(AdmCode.PRINT_LATEST_TRANSACTION, true).ConfigureAwait(true).GetAwaiter().GetResult();
             }
