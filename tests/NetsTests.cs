@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Ixnomex.CloudPrinter;
@@ -126,15 +127,75 @@ namespace Ixnomex.Tests
             Thread.Sleep(500);
             Assert.Equal("", _w.Text("txtDisplayText"));
 
-            _w.Pay(0, "150", "50");
-            var receipt = _w.WaitFor("txtReceiptText", "GODKENDT");
+            // A machine whose local day is not UTC's at this hour.
+            Environment.SetEnvironmentVariable("TZ", DateTime.UtcNow.Hour < 12 ? "Etc/GMT+12" : "Etc/GMT-14");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                _w.Pay(0, "150", "50");
+                var receipt = _w.WaitFor("txtReceiptText", "GODKENDT");
 
-            Assert.Contains("KØB MED CASHBACK", receipt);
-            Assert.Contains($"HERAF CASHBACK DKK {50m:0.00}", receipt);
-            Assert.Contains("Indsæt kort", _w.Text("txtDisplayText"));
-            var stan = receipt.Split('\n').Single(l => l.StartsWith("STAN/AUTH ")).Substring(10).Trim();
-            Assert.Equal(stan, _w.Settings.Get<string>("ObsarenPaymentTerminalLastTransactionIdentifier"));
-            Assert.Contains(stan, File.ReadAllText(Path.Combine(_w.LogFolder, $"{DateTime.UtcNow:yyyyMMdd}_receipts.txt")));
+                Assert.Contains("KØB MED CASHBACK", receipt);
+                Assert.Contains($"HERAF CASHBACK DKK {50m:0.00}", receipt);
+                Assert.Contains($"DKK {150m:0.00}\r\nIndsæt kort", _w.Text("txtDisplayText"));
+                var stan = receipt.Split('\n').Single(l => l.StartsWith("STAN/AUTH ")).Substring(10).Trim();
+                Assert.Equal(stan, _w.Settings.Get<string>("ObsarenPaymentTerminalLastTransactionIdentifier"));
+                Assert.Contains(stan, File.ReadAllText(Path.Combine(_w.LogFolder, $"{DateTime.Now:yyyyMMdd}_receipts.txt")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", null);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
+        public void APaymentThatThrowsIsShownAndLeavesTheWindowRunning()
+        {
+            _w.Pay(0, "30000000");
+            _w.WaitFor("txtDisplayText", "Int32");
+
+            // The terminal was claimed for the payment; closing and opening it frees it.
+            _w.Click("btnClose");
+            _w.WaitFor("lblConnectionStatus", "Connecting");
+            _w.Click("btnOpen");
+            _w.WaitFor("lblTerminalStatus", "Ready");
+        }
+
+        [Fact]
+        public void ATerminalThatDropsSettlesThePaymentAndConnectsAgain()
+        {
+            var baxi = (BBS.BAXI.BaxiCtrl)typeof(NetsTerminal).GetField("_baxi", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+            // Dropped while idle: the window still counts it open, and the terminal refuses the transfer.
+            baxi.Close();
+            _w.Pay(0, "10");
+            _w.WaitFor("txtDisplayText", "7001: Terminal is not open");
+            NetsWindow.Until(() => _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep") == 0);
+            Assert.Equal(0, _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep"));
+            Assert.Equal("", _w.Settings.Get<string>("ObsarenPendingPaymentRequest"));
+            _w.Click("btnClose");
+            _w.WaitFor("lblConnectionStatus", "Connecting");
+            _w.Click("btnOpen");
+            _w.WaitFor("lblTerminalStatus", "Ready");
+
+            // Dropped while a payment waits for the card: the error connects again and the payment is settled.
+            _w.Pay(0, "20");
+            _w.WaitFor("txtDisplayText", "Indsæt kort");
+            baxi.Close();
+            _w.WaitFor("lblConnectionStatus", "Connecting");
+            _w.WaitFor("lblConnectionStatus", "Connected");
+            _w.WaitFor("lblTerminalStatus", "Ready");
+            NetsWindow.Until(() => _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep") == 0);
+            Assert.Equal(0, _w.Settings.Get<int>("ObsarenPaymentTerminalCurrentStep"));
+        }
+
+        [Fact]
+        public void LoggingFromTheWindowsThreadReturns()
+        {
+            var call = _w.Form.BeginInvoke(new Func<bool>(() => LogHelper.LogToFile(_w.LogFolder, "ui.txt", "Test", "Logged from the window")));
+            Assert.True(call.AsyncWaitHandle.WaitOne(10000));
+            Assert.True((bool)_w.Form.EndInvoke(call));
         }
 
         [Fact]

@@ -435,7 +435,7 @@ namespace Nets.Integration.Helpers
                 }
                 catch (Exception ex)
                 {
-
+                    await LogHelper.LogToFileAsync(_settingsRepository.Get<string>("LogFolderPath"), EVENT_LOG_FILENAME, "OpenConnection", ex.ToString());
                 }
                 finally
                 {
@@ -516,7 +516,9 @@ namespace Nets.Integration.Helpers
             }
             catch (Exception ex)
             {
+                OnShowDisplayMessage(ex.Message);
 
+                TerminalReadyForTransaction = true;
             }
             finally
             {
@@ -629,6 +631,12 @@ namespace Nets.Integration.Helpers
                 _receipts = new List<string>();
 
                 await HandleBaxiActionResult(result, AdmCode.PAYMENT);
+
+                // A rejected call gets no callback, so the request is reported and Step reset here.
+                if (result == 0)
+                {
+                    CleanupTransaction(false, _baxi.MethodRejectInfo, "", null, LastTransactionIdentifier);
+                }
             }
             catch (Exception)
             {
@@ -752,10 +760,10 @@ namespace Nets.Integration.Helpers
 
             var response = RetryUpdateExternalRequest(request).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            // When the server does not accept the result, the terminal prints the latest
+            // When the server does not accept the result, a connected terminal prints the latest
             // transaction again so that a paper record still exists. allowInterupt is passed
             // because callers may already hold the semaphore.
-            if (!response.IsSuccess)
+            if (!response.IsSuccess && TerminalConnection)
             {
                 ExecuteAdminActionAsync(AdmCode.PRINT_LATEST_TRANSACTION, true).ConfigureAwait(true).GetAwaiter().GetResult();
             }
@@ -929,8 +937,10 @@ namespace Nets.Integration.Helpers
         {
             LogHelper.LogToFileAsync(_settingsRepository.Get<string>("LogFolderPath"), EVENT_LOG_FILENAME, "OnError", JsonConvert.SerializeObject(args)).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            // Connection state is dropped only when the control reports it is closed. An error on
-            // an open connection only releases the waiting call.
+            // The waiting call is released first, so it frees the semaphore that the reconnect
+            // below needs. Connection state is dropped only when the control reports it is closed.
+            _await = false;
+
             if (!_baxi.IsOpen())
             {
                 TerminalReadyForTransaction = false;
@@ -943,8 +953,6 @@ namespace Nets.Integration.Helpers
                     ConnectToTerminalAsync().ConfigureAwait(true).GetAwaiter().GetResult();
                 }
             }
-
-            _await = false;
         }
 
         private void Baxi_OnTerminalReady(object sender, TerminalReadyEventArgs args)
