@@ -9,11 +9,15 @@ using System.Windows.Forms;
 using Ixnomex.CloudPrinter;
 using Ixnomex.CloudPrinter.Repositories;
 using Ixnomex.CloudPrinter.Shared.Helpers;
+using Ixnomex.CloudPrinter.Shared.Models;
+using Ixnomex.CloudPrinter.Shared.Models.Enums;
 using Ixnomex.CloudPrinter.Shared.Models.UI;
 using Newtonsoft.Json;
 using Verifone.Integration.Forms;
 using Verifone.Integration.Helpers;
+using Verifone.Integration.Listeners;
 using Verifone.Integration.Models;
+using Verifone.Vim.Api.Common;
 using Xunit;
 
 namespace Ixnomex.Tests
@@ -249,6 +253,22 @@ namespace Ixnomex.Tests
                 // A transaction the terminal does not know is settled by printing its transaction log.
                 Assert.Equal(serviceId.StartsWith("unknown"), Text("txtReceiptText").StartsWith("TransactionLog"));
             }
+        }
+
+        [Fact]
+        public void APaymentTheTerminalRefusesOrTimesOutCountsAsFailed()
+        {
+            Click("btnCloseTerminal");
+            Until(() => Text("lblConnectionStatus") == "Offline");
+            Assert.False(VerifoneTerminal.Instance.ExecuteTerminalAction(new ActionRequest { CloudAction = CloudAction.Purchase, Amount = 30 }));
+
+            var terminal = (VerifoneTerminal)VerifoneTerminal.Instance;
+            var payment = new VimTransactionListener(terminal, null, "ECR", TransactionType.Purchase, 30, 0, "timed out");
+            payment.OnTimeout(new TimeoutReason());
+            Assert.False(payment.IsSuccess);
+            var admin = new VimAdminResultListener(terminal);
+            admin.OnTimeout(new TimeoutReason());
+            Assert.False(admin.IsSuccess);
         }
     }
 }

@@ -216,8 +216,7 @@ namespace Verifone.Integration.Helpers
                 case CloudAction.Purchase:
                 case CloudAction.Refund:
                 case CloudAction.Cashback:
-                    await MakePaymentAsync(request);
-                    return true;
+                    return await MakePaymentAsync(request);
                 case CloudAction.PrintTibuskvitto:
                 case CloudAction.PrintOpenservice:
                 case CloudAction.PrintAdmreceipt:

@@ -70,9 +70,7 @@ namespace Verifone.Integration.Listeners
 
         public void OnTimeout(Vim.Api.Common.TimeoutReason reason)
         {
-            // A timeout is reported as success here, so polling callers cannot tell it apart from
-            // OnSuccess.
-            IsSuccess = true;
+            IsSuccess = false;
             Console.WriteLine($@"ADMIN: OnTimeout{Environment.NewLine}{JsonConvert.SerializeObject(reason)}");
         }
     }

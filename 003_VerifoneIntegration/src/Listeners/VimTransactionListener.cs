@@ -158,9 +158,9 @@ namespace Verifone.Integration.Listeners
 
         public void OnTimeout(TimeoutReason timeoutReason)
         {
-            // A timeout is only logged; IsSuccess stays null, so a caller waiting for a result
-            // keeps waiting.
+            // A timeout counts as a failed transaction, so a caller waiting for a result stops.
             _notifier.CreateLog(EventType.Error, $"{nameof(VimTransactionListener)}.{nameof(OnTimeout)}", "");
+            IsSuccess = false;
         }
     }
 }
