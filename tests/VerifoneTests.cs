@@ -132,8 +132,8 @@ namespace Ixnomex.Tests
         static string Ref(string receipt) => receipt.Split('\n').First(l => l.StartsWith("Ref: ")).Substring(5).Trim();
 
         /// <summary>
-        /// Runs a refund, answering the Bekræft box that each ECR window opened so far shows (each
-        /// stays subscribed to the terminal), and gives back the receipt.
+        /// Runs a refund, answering the Bekræft box that each open ECR window shows (each is
+        /// subscribed to the terminal), and gives back the receipt.
         /// </summary>
         static string Refund(DialogResult answer)
         {
@@ -269,6 +269,14 @@ namespace Ixnomex.Tests
             var admin = new VimAdminResultListener(terminal);
             admin.OnTimeout(new TimeoutReason());
             Assert.False(admin.IsSuccess);
+        }
+
+        [Fact]
+        public void AClosedWindowLeavesTheTerminalsEvents()
+        {
+            On(Form, () => { var closed = new VerifoneECRForm(Settings, null); closed.Show(); closed.Close(); return 0; });
+            Connect();
+            Assert.Contains("GODKENDT", Pay("Betaling", "30"));
         }
     }
 }

@@ -145,12 +145,14 @@ namespace Verifone.Integration.Forms
         }
         private void Instance_ShowReceiptEvent(object sender, Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs.TextEventArgs e)
         {
-            // Unlike the other terminal handlers, this Invoke is not wrapped in a try, so an
-            // exception from it reaches the terminal's event-raising code.
-            txtReceiptText.Invoke(new MethodInvoker(() =>
+            try
             {
-                txtReceiptText.Text = e.Text;
-            }));
+                txtReceiptText.Invoke(new MethodInvoker(() =>
+                {
+                    txtReceiptText.Text = e.Text;
+                }));
+            }
+            catch { }
         }
 
         private void Instance_ShowDisplayMessageEvent(object sender, Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs.TextEventArgs e)
@@ -402,6 +404,14 @@ namespace Verifone.Integration.Forms
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                VerifoneTerminal.Instance.ShowDisplayMessageEvent -= Instance_ShowDisplayMessageEvent;
+                VerifoneTerminal.Instance.ShowReceiptEvent -= Instance_ShowReceiptEvent;
+                VerifoneTerminal.Instance.TerminalConnectionStatusChanged -= Instance_TerminalConnectionStatusChanged;
+                VerifoneTerminal.Instance.TerminalReadyChanged -= Instance_TerminalReadyChanged;
+                VerifoneTerminal.Instance.RequestConfirmation -= Instance_RequestConfirmation;
             }
             base.Dispose(disposing);
         }
