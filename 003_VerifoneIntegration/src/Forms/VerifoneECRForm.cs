@@ -231,17 +231,21 @@ namespace Verifone.Integration.Forms
             if (decimal.TryParse(txtPurchaseAmount.Text, out amount))
             {
                 // Each action runs on a new thread whose async lambda returns at its first await,
-                // so the thread ends early and nothing here observes the result or an exception.
+                // so the thread ends early and nothing here observes the result. An exception is
+                // caught and dropped, since one leaving the async lambda would end the process.
                 // The UI thread never blocks while the terminal works.
                 Thread thread = new Thread(async () =>
                 {
-                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    try
                     {
-                        Amount = amount,
-                        CashbackAmount = cashAmount,
-                        CloudAction = cloudAction
-                    });
-
+                        await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                        {
+                            Amount = amount,
+                            CashbackAmount = cashAmount,
+                            CloudAction = cloudAction
+                        });
+                    }
+                    catch { }
                 });
                 thread.Start();
             }
@@ -256,10 +260,14 @@ namespace Verifone.Integration.Forms
             // running.
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.Cancel
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.Cancel
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -268,10 +276,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.ZReport
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.ZReport
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -280,10 +292,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.XReport
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.XReport
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -292,10 +308,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.Reconciliation
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.Reconciliation
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -304,11 +324,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.OpenTerminal
-                });
-
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.OpenTerminal
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -317,10 +340,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.CloseTerminal
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.CloseTerminal
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -329,10 +356,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.LastTransaction
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.LastTransaction
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }

@@ -257,7 +257,8 @@ namespace Verifone.Integration.Helpers
                 return;
             }
             _initializingTerminalConnection = true;
-            
+            try
+            {
                 if (_vimTerminal.VimApi == null)
                 {
                     _vimTerminal.InitialiseVim();
@@ -265,8 +266,6 @@ namespace Verifone.Integration.Helpers
                 while (_vimTerminal.VimApi == null)
                 {
                     await Task.Delay(100);
-                    // On shutdown, these early returns leave _initializingTerminalConnection set
-                    // to true, so later connect calls also return immediately.
                     if (_shutDown)
                         return;
                 }
@@ -302,8 +301,12 @@ namespace Verifone.Integration.Helpers
                 }
 
                 TerminalReady = true;
+            }
+            finally
+            {
+                // Reset on every way out, so a failed attempt does not block later connects.
                 _initializingTerminalConnection = false;
-            
+            }
         }
         private async Task DisconectFromTerminalAsync()
         {

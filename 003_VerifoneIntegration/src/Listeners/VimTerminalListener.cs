@@ -46,9 +46,9 @@ namespace Verifone.Integration.Listeners
             catch (VimConfigException e)
             {
                 _notifier.CreateLog(EventType.Error, nameof(InitialiseVim), e.Message);
+                throw;
             }
 
-            // If creating the instance failed, _vim is still null here and this call throws.
             _vim.SetTerminalConnectListener(this);
             _vim.AddVimListener(this);
 
