@@ -557,6 +557,9 @@ namespace Verifone.Integration.Helpers
                 if (aquireTerminalLock)
                 {
                     await _terminalSemaphore.WaitAsync();
+                    // A payment that held the lock may have finished and cleared its state meanwhile.
+                    if (GetStep() == 0)
+                        return false;
                 }
                 CreateLog(EventType.EventInfo, "CompleteLastTransactionAsync", "Start get last transaction");
                 // Without a stored ServiceId, the transaction cannot be queried. An admin receipt
