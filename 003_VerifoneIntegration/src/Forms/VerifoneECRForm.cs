@@ -36,12 +36,12 @@ namespace Verifone.Integration.Forms
         }
 
         /// <summary>
-        /// Shows a modal Yes/No box and sends the answer back to the terminal. Because the box is
-        /// YesNo, one of the two branches always runs.
+        /// Shows a modal Yes/No box over this window, on its UI thread, and sends the answer back to
+        /// the terminal. Because the box is YesNo, one of the two branches always runs.
         /// </summary>
         private void Instance_RequestConfirmation(object sender, Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs.TextEventArgs e)
         {
-            DialogResult result = MessageBox.Show(e.Text, "Bekræft", MessageBoxButtons.YesNo);
+            DialogResult result = (DialogResult)Invoke(new Func<DialogResult>(() => MessageBox.Show(this, e.Text, "Bekræft", MessageBoxButtons.YesNo)));
             if (result == DialogResult.Yes)
             {
                 VerifoneTerminal.Instance.ConfirmationResponseAsync(true);
