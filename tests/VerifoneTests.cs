@@ -258,6 +258,7 @@ namespace Ixnomex.Tests
         [Fact]
         public void APaymentTheTerminalRefusesOrTimesOutCountsAsFailed()
         {
+            Connect();
             Click("btnCloseTerminal");
             Until(() => Text("lblConnectionStatus") == "Offline");
             Assert.False(VerifoneTerminal.Instance.ExecuteTerminalAction(new ActionRequest { CloudAction = CloudAction.Purchase, Amount = 30 }));
