@@ -267,6 +267,8 @@ namespace Ixnomex.Tests
             var payment = new VimTransactionListener(terminal, null, "ECR", TransactionType.Purchase, 30, 0, "timed out");
             payment.OnTimeout(new TimeoutReason());
             Assert.False(payment.IsSuccess);
+            payment.OnFailure(new Verifone.Vim.Api.Results.TransactionFailureResult { Error = FailureErrorType.Declined });
+            Assert.Equal($"PaymentStatus-error-{(int)FailureErrorType.Declined}", payment.ResponseMessage);
             var admin = new VimAdminResultListener(terminal);
             admin.OnTimeout(new TimeoutReason());
             Assert.False(admin.IsSuccess);

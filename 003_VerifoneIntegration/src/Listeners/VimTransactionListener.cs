@@ -84,6 +84,7 @@ namespace Verifone.Integration.Listeners
             // Failures are logged at information level with the full result for tracing.
             _notifier.CreateLog(EventType.Information, $"{nameof(OnFailure)}", JsonConvert.SerializeObject(result));
             Receipts = result?.Receipts?.Select(m => m.Content?.Text?.PlainText)?.ToList() ?? new List<string>();
+            ErrorType = result?.Error ?? ErrorType;
             IsSuccess = false;
         }
         #endregion ITransactionResultListener
