@@ -9,11 +9,15 @@ using System.Windows.Forms;
 using Ixnomex.CloudPrinter;
 using Ixnomex.CloudPrinter.Repositories;
 using Ixnomex.CloudPrinter.Shared.Helpers;
+using Ixnomex.CloudPrinter.Shared.Models;
+using Ixnomex.CloudPrinter.Shared.Models.Enums;
 using Ixnomex.CloudPrinter.Shared.Models.UI;
 using Newtonsoft.Json;
 using Verifone.Integration.Forms;
 using Verifone.Integration.Helpers;
+using Verifone.Integration.Listeners;
 using Verifone.Integration.Models;
+using Verifone.Vim.Api.Common;
 using Xunit;
 
 namespace Ixnomex.Tests
@@ -128,8 +132,8 @@ namespace Ixnomex.Tests
         static string Ref(string receipt) => receipt.Split('\n').First(l => l.StartsWith("Ref: ")).Substring(5).Trim();
 
         /// <summary>
-        /// Runs a refund, answering the Bekræft box that each ECR window opened so far shows (each
-        /// stays subscribed to the terminal), and gives back the receipt.
+        /// Runs a refund, answering the Bekræft box that each open ECR window shows (each is
+        /// subscribed to the terminal), and gives back the receipt.
         /// </summary>
         static string Refund(DialogResult answer)
         {
@@ -249,6 +253,33 @@ namespace Ixnomex.Tests
                 // A transaction the terminal does not know is settled by printing its transaction log.
                 Assert.Equal(serviceId.StartsWith("unknown"), Text("txtReceiptText").StartsWith("TransactionLog"));
             }
+        }
+
+        [Fact]
+        public void APaymentTheTerminalRefusesOrTimesOutCountsAsFailed()
+        {
+            Connect();
+            Click("btnCloseTerminal");
+            Until(() => Text("lblConnectionStatus") == "Offline");
+            Assert.False(VerifoneTerminal.Instance.ExecuteTerminalAction(new ActionRequest { CloudAction = CloudAction.Purchase, Amount = 30 }));
+
+            var terminal = (VerifoneTerminal)VerifoneTerminal.Instance;
+            var payment = new VimTransactionListener(terminal, null, "ECR", TransactionType.Purchase, 30, 0, "timed out");
+            payment.OnTimeout(new TimeoutReason());
+            Assert.False(payment.IsSuccess);
+            payment.OnFailure(new Verifone.Vim.Api.Results.TransactionFailureResult { Error = FailureErrorType.Declined });
+            Assert.Equal($"PaymentStatus-error-{(int)FailureErrorType.Declined}", payment.ResponseMessage);
+            var admin = new VimAdminResultListener(terminal);
+            admin.OnTimeout(new TimeoutReason());
+            Assert.False(admin.IsSuccess);
+        }
+
+        [Fact]
+        public void AClosedWindowLeavesTheTerminalsEvents()
+        {
+            On(Form, () => { var closed = new VerifoneECRForm(Settings, null); closed.Show(); closed.Close(); return 0; });
+            Connect();
+            Assert.Contains("GODKENDT", Pay("Betaling", "30"));
         }
     }
 }

@@ -36,12 +36,12 @@ namespace Verifone.Integration.Forms
         }
 
         /// <summary>
-        /// Shows a modal Yes/No box and sends the answer back to the terminal. Because the box is
-        /// YesNo, one of the two branches always runs.
+        /// Shows a modal Yes/No box over this window, on its UI thread, and sends the answer back to
+        /// the terminal. Because the box is YesNo, one of the two branches always runs.
         /// </summary>
         private void Instance_RequestConfirmation(object sender, Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs.TextEventArgs e)
         {
-            DialogResult result = MessageBox.Show(e.Text, "Bekræft", MessageBoxButtons.YesNo);
+            DialogResult result = (DialogResult)Invoke(new Func<DialogResult>(() => MessageBox.Show(this, e.Text, "Bekræft", MessageBoxButtons.YesNo)));
             if (result == DialogResult.Yes)
             {
                 VerifoneTerminal.Instance.ConfirmationResponseAsync(true);
@@ -145,12 +145,14 @@ namespace Verifone.Integration.Forms
         }
         private void Instance_ShowReceiptEvent(object sender, Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs.TextEventArgs e)
         {
-            // Unlike the other terminal handlers, this Invoke is not wrapped in a try, so an
-            // exception from it reaches the terminal's event-raising code.
-            txtReceiptText.Invoke(new MethodInvoker(() =>
+            try
             {
-                txtReceiptText.Text = e.Text;
-            }));
+                txtReceiptText.Invoke(new MethodInvoker(() =>
+                {
+                    txtReceiptText.Text = e.Text;
+                }));
+            }
+            catch { }
         }
 
         private void Instance_ShowDisplayMessageEvent(object sender, Ixnomex.CloudPrinter.Shared.Models.CustomEventArgs.TextEventArgs e)
@@ -229,17 +231,21 @@ namespace Verifone.Integration.Forms
             if (decimal.TryParse(txtPurchaseAmount.Text, out amount))
             {
                 // Each action runs on a new thread whose async lambda returns at its first await,
-                // so the thread ends early and nothing here observes the result or an exception.
+                // so the thread ends early and nothing here observes the result. An exception is
+                // caught and dropped, since one leaving the async lambda would end the process.
                 // The UI thread never blocks while the terminal works.
                 Thread thread = new Thread(async () =>
                 {
-                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    try
                     {
-                        Amount = amount,
-                        CashbackAmount = cashAmount,
-                        CloudAction = cloudAction
-                    });
-
+                        await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                        {
+                            Amount = amount,
+                            CashbackAmount = cashAmount,
+                            CloudAction = cloudAction
+                        });
+                    }
+                    catch { }
                 });
                 thread.Start();
             }
@@ -254,10 +260,14 @@ namespace Verifone.Integration.Forms
             // running.
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.Cancel
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.Cancel
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -266,10 +276,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.ZReport
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.ZReport
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -278,10 +292,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.XReport
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.XReport
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -290,10 +308,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.Reconciliation
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.Reconciliation
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -302,11 +324,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.OpenTerminal
-                });
-
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.OpenTerminal
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -315,10 +340,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.CloseTerminal
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.CloseTerminal
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -327,10 +356,14 @@ namespace Verifone.Integration.Forms
         {
             Thread thread = new Thread(async () =>
             {
-                await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                try
                 {
-                    CloudAction = CloudAction.LastTransaction
-                });
+                    await VerifoneTerminal.Instance.ExecuteTerminalActionAsync(new ActionRequest
+                    {
+                        CloudAction = CloudAction.LastTransaction
+                    });
+                }
+                catch { }
             });
             thread.Start();
         }
@@ -402,6 +435,14 @@ namespace Verifone.Integration.Forms
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                VerifoneTerminal.Instance.ShowDisplayMessageEvent -= Instance_ShowDisplayMessageEvent;
+                VerifoneTerminal.Instance.ShowReceiptEvent -= Instance_ShowReceiptEvent;
+                VerifoneTerminal.Instance.TerminalConnectionStatusChanged -= Instance_TerminalConnectionStatusChanged;
+                VerifoneTerminal.Instance.TerminalReadyChanged -= Instance_TerminalReadyChanged;
+                VerifoneTerminal.Instance.RequestConfirmation -= Instance_RequestConfirmation;
             }
             base.Dispose(disposing);
         }

@@ -216,8 +216,7 @@ namespace Verifone.Integration.Helpers
                 case CloudAction.Purchase:
                 case CloudAction.Refund:
                 case CloudAction.Cashback:
-                    await MakePaymentAsync(request);
-                    return true;
+                    return await MakePaymentAsync(request);
                 case CloudAction.PrintTibuskvitto:
                 case CloudAction.PrintOpenservice:
                 case CloudAction.PrintAdmreceipt:
@@ -258,7 +257,8 @@ namespace Verifone.Integration.Helpers
                 return;
             }
             _initializingTerminalConnection = true;
-            
+            try
+            {
                 if (_vimTerminal.VimApi == null)
                 {
                     _vimTerminal.InitialiseVim();
@@ -266,8 +266,6 @@ namespace Verifone.Integration.Helpers
                 while (_vimTerminal.VimApi == null)
                 {
                     await Task.Delay(100);
-                    // On shutdown, these early returns leave _initializingTerminalConnection set
-                    // to true, so later connect calls also return immediately.
                     if (_shutDown)
                         return;
                 }
@@ -303,8 +301,12 @@ namespace Verifone.Integration.Helpers
                 }
 
                 TerminalReady = true;
+            }
+            finally
+            {
+                // Reset on every way out, so a failed attempt does not block later connects.
                 _initializingTerminalConnection = false;
-            
+            }
         }
         private async Task DisconectFromTerminalAsync()
         {
@@ -555,6 +557,9 @@ namespace Verifone.Integration.Helpers
                 if (aquireTerminalLock)
                 {
                     await _terminalSemaphore.WaitAsync();
+                    // A payment that held the lock may have finished and cleared its state meanwhile.
+                    if (GetStep() == 0)
+                        return false;
                 }
                 CreateLog(EventType.EventInfo, "CompleteLastTransactionAsync", "Start get last transaction");
                 // Without a stored ServiceId, the transaction cannot be queried. An admin receipt

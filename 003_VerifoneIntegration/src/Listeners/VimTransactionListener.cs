@@ -84,6 +84,7 @@ namespace Verifone.Integration.Listeners
             // Failures are logged at information level with the full result for tracing.
             _notifier.CreateLog(EventType.Information, $"{nameof(OnFailure)}", JsonConvert.SerializeObject(result));
             Receipts = result?.Receipts?.Select(m => m.Content?.Text?.PlainText)?.ToList() ?? new List<string>();
+            ErrorType = result?.Error ?? ErrorType;
             IsSuccess = false;
         }
         #endregion ITransactionResultListener
@@ -158,9 +159,9 @@ namespace Verifone.Integration.Listeners
 
         public void OnTimeout(TimeoutReason timeoutReason)
         {
-            // A timeout is only logged; IsSuccess stays null, so a caller waiting for a result
-            // keeps waiting.
+            // A timeout counts as a failed transaction, so a caller waiting for a result stops.
             _notifier.CreateLog(EventType.Error, $"{nameof(VimTransactionListener)}.{nameof(OnTimeout)}", "");
+            IsSuccess = false;
         }
     }
 }
