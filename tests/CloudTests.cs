@@ -150,6 +150,17 @@ namespace Ixnomex.Tests
             Assert.True(CloudProgram.Until(() => _p.Title("lblDanbaseTitle") == Color.Green, 2));
         }
 
+        [Fact]
+        public void LeavingTheHostBoxUnchangedStartsNoNewConnection()
+        {
+            var from = Mark();
+            Leave("DanbookingHost_Leave");
+            Leave("DanbookingHost_Leave");
+            Thread.Sleep(1500);
+            Assert.DoesNotContain(CloudProgram.Since(from), o => ((string)o["path"] ?? "").StartsWith("/api/CloudPrinterApplications/"));
+            Assert.Equal(Color.Green, _p.Title("lblDanBookingTitle"));
+        }
+
         private void Leave(string handler) =>
             typeof(MainForm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_p.Form, new object[] { _p.Form, EventArgs.Empty });
 

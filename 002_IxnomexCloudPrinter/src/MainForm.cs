@@ -279,6 +279,7 @@ namespace Ixnomex.CloudPrinter
                 // socket is Open.
                 DanBaseServerConnected(false);
             }
+            if (resellerId <= 0) { return; }
 
             bool printerSendToDanbase = false;
             // The socket is never opened before the server has accepted the printer list, so a
@@ -330,6 +331,8 @@ namespace Ixnomex.CloudPrinter
             {
                 DanBookingServerConnected(false);
             }
+            // An id of 0 or less is never accepted, so no loop is started for it.
+            if (companyId <= 0) { return; }
 
             bool printerSendToDanbase = false;
             while (!printerSendToDanbase)
@@ -911,6 +914,8 @@ namespace Ixnomex.CloudPrinter
 
         private void DanbookingHost_Leave(object sender, EventArgs e)
         {
+            // An unchanged host leaves the running connection alone.
+            if (ApplicationSettings.Default.DanbookingHost == DanbookingHost.Text) { return; }
             ApplicationSettings.Default.DanbookingHost = DanbookingHost.Text;
             ApplicationSettings.Default.Save();
             Task.Run(async () =>
