@@ -65,7 +65,8 @@ namespace Ixnomex.Tests
 
         public static bool Until(Func<bool> done, int seconds = 15)
         {
-            for (var watch = Stopwatch.StartNew(); !done() && watch.Elapsed.TotalSeconds < seconds;)
+            // Runs the window's queued work meanwhile, as its message loop would: the titles are set through it.
+            for (var watch = Stopwatch.StartNew(); !done() && watch.Elapsed.TotalSeconds < seconds; Application.DoEvents())
                 Thread.Sleep(100);
             return done();
         }
@@ -141,6 +142,7 @@ namespace Ixnomex.Tests
             _p.Find("DanbaseResellerId").Text = resellerId.ToString();
             Leave("DanbaseResellerId_Leave");
             Thread.Sleep(1500);
+            Application.DoEvents();
             Assert.Equal(Color.Red, _p.Title("lblDanbaseTitle"));
             Assert.DoesNotContain(CloudProgram.Since(from), o => (string)o["path"] == "/Printer/setup/RegisterPrinter");
 
@@ -157,6 +159,7 @@ namespace Ixnomex.Tests
             Leave("DanbookingHost_Leave");
             Leave("DanbookingHost_Leave");
             Thread.Sleep(1500);
+            Application.DoEvents();
             Assert.DoesNotContain(CloudProgram.Since(from), o => ((string)o["path"] ?? "").StartsWith("/api/CloudPrinterApplications/"));
             Assert.Equal(Color.Green, _p.Title("lblDanBookingTitle"));
         }

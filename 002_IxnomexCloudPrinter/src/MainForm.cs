@@ -377,6 +377,8 @@ namespace Ixnomex.CloudPrinter
         /// </summary>
         private static void DanBaseServerConnected(bool connected)
         {
+            // The connect loops and receivers run off the UI thread; the title is set on it.
+            if (_Form != null && _Form.InvokeRequired) { _Form.BeginInvoke(new MethodInvoker(() => DanBaseServerConnected(connected))); return; }
             if (_Form != null)
             {
                 if (connected)
@@ -393,6 +395,7 @@ namespace Ixnomex.CloudPrinter
 
         private static void DanBookingServerConnected(bool connected)
         {
+            if (_Form != null && _Form.InvokeRequired) { _Form.BeginInvoke(new MethodInvoker(() => DanBookingServerConnected(connected))); return; }
             if (_Form != null)
             {
                 if (connected)
