@@ -799,7 +799,8 @@ namespace Ixnomex.CloudPrinter
                             lastActionRequest = actionRequest;
                             new Thread(async () =>
                             {
-                                await HandleCancelPaymentRequest(actionRequest);
+                                // As with the payment: an exception left in this async lambda would end the program.
+                                try { await HandleCancelPaymentRequest(actionRequest); } catch (Exception ex) { }
                             }).Start();
 
                             Console.WriteLine($"POST: {actionRequest.CloudAction} task");
