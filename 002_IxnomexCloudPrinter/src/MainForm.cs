@@ -1189,8 +1189,8 @@ namespace Ixnomex.CloudPrinter
                                 }
                             }
                         }
-                        // Whatever matched the saved name above, the first entry ends up selected.
-                        ddlScanners.SelectedIndex = 0;
+                        // With the saved device not among them, the first entry is selected.
+                        if (ddlScanners.SelectedIndex < 0 && ddlScanners.Items.Count > 0) ddlScanners.SelectedIndex = 0;
                         btnReInitScanner.Visible = false;
                         ddlScannerFormat.Visible = true;
                         btnCalibrateScanner.Visible = true;
