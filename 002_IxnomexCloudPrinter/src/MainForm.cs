@@ -518,9 +518,10 @@ namespace Ixnomex.CloudPrinter
         /// </summary>
         public static async Task<ClientWebSocket> ConnectDanbooking(string uri)
         {
+            ClientWebSocket webSocket = null;
             try
             {
-                ClientWebSocket webSocket = new ClientWebSocket();
+                webSocket = new ClientWebSocket();
                 webSocket.Options.SetRequestHeader("Authorization", $"bearer {ApplicationSettings.Default.DanbookingApiKey}");
                 webSocket.ConnectAsync(new Uri(uri), CancellationToken.None).ConfigureAwait(true).GetAwaiter().GetResult();
                 return webSocket;
@@ -528,6 +529,7 @@ namespace Ixnomex.CloudPrinter
             catch (Exception e)
             {
                 Console.WriteLine("Exception: {0}", e);
+                webSocket?.Dispose();
             }
             return null;
 
@@ -535,9 +537,10 @@ namespace Ixnomex.CloudPrinter
 
         public static async Task<ClientWebSocket> ConnectDanbase(string uri)
         {
+            ClientWebSocket webSocket = null;
             try
             {
-                ClientWebSocket webSocket = new ClientWebSocket();
+                webSocket = new ClientWebSocket();
                 webSocket.Options.SetRequestHeader("Authorization", $"bearer {ApplicationSettings.Default.DanbaseApiKey}");
                 webSocket.ConnectAsync(new Uri(uri), CancellationToken.None).ConfigureAwait(true).GetAwaiter().GetResult();
                 return webSocket;
@@ -545,6 +548,7 @@ namespace Ixnomex.CloudPrinter
             catch (Exception e)
             {
                 Console.WriteLine("Exception: {0}", e);
+                webSocket?.Dispose();
             }
             return null;
         }
@@ -852,6 +856,7 @@ namespace Ixnomex.CloudPrinter
             {
 
             }
+            webSocket.Dispose();
             if (server == Models.Server.DanBooking)
             {
                 DanBookingServerConnected(false);
