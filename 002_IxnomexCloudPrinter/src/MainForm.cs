@@ -686,10 +686,10 @@ namespace Ixnomex.CloudPrinter
                 }
                 ApplicationSettings.Default.DanbasePrinters = JsonConvert.SerializeObject(DanbasePrinters);
                 ApplicationSettings.Default.Save();
-                // Called synchronously on the UI thread, so the form waits on the HTTP round trip.
+                // Runs off the UI thread, so the form does not wait on the HTTP round trip.
                 // A failure here is not retried; the list goes out again on the next connect or
                 // Refresh.
-                RegisterPrintersDanbase(ApplicationSettings.Default.DanbaseResellerId);
+                Task.Run(() => RegisterPrintersDanbase(ApplicationSettings.Default.DanbaseResellerId));
             }
             else if (e.ColumnIndex == 2)
             {
@@ -703,7 +703,7 @@ namespace Ixnomex.CloudPrinter
                 }
                 ApplicationSettings.Default.DanbookingPrinters = JsonConvert.SerializeObject(DanbookingPrinters);
                 ApplicationSettings.Default.Save();
-                RegisterPrintersDanbooking(ApplicationSettings.Default.DanbookingCompanyId);
+                Task.Run(() => RegisterPrintersDanbooking(ApplicationSettings.Default.DanbookingCompanyId));
             }
         }
 
