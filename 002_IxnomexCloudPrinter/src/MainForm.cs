@@ -762,10 +762,16 @@ namespace Ixnomex.CloudPrinter
                     }
                     else if (receiveResult.MessageType == WebSocketMessageType.Text)
                     {
-                        // A text frame is decoded from this one call's bytes only, so the JSON
-                        // must fit in receiveChunkSize (1024) bytes and arrive in a single frame;
-                        // a longer text message is parsed in pieces.
-                        var payloadMessage = encoder.GetString(buffer, 0, receiveResult.Count);
+                        // A text message longer than receiveChunkSize (1024) bytes comes over
+                        // several reads; its bytes are joined before it is decoded.
+                        var text = new MemoryStream();
+                        text.Write(buffer, 0, receiveResult.Count);
+                        while (!receiveResult.EndOfMessage)
+                        {
+                            receiveResult = await webSocket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).ConfigureAwait(true);
+                            text.Write(buffer, 0, receiveResult.Count);
+                        }
+                        var payloadMessage = encoder.GetString(text.ToArray());
                         var actionRequest = JsonConvert.DeserializeObject<ActionRequest>(payloadMessage);
 
                         if (actionRequest.CloudAction == CloudAction.TestPing)
