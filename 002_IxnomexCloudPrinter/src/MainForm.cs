@@ -155,8 +155,8 @@ namespace Ixnomex.CloudPrinter
                 ConnectToServers(ApplicationSettings.Default.DanbaseResellerId, ApplicationSettings.Default.DanbookingCompanyId);
             });
 
-            // Set last so the operator combo and Identifier box handlers ignore changes made while
-            // loading.
+            // Set last so the operator combo, Identifier box and scanner box handlers ignore changes
+            // made while loading.
             _uiReady = true;
         }
 
@@ -1295,6 +1295,9 @@ namespace Ixnomex.CloudPrinter
 
         private void cbUserScanner_CheckedChanged(object sender, EventArgs e)
         {
+            if (!_uiReady)
+                return;
+
             ApplicationSettings.Default.PlustekActive = ((CheckBox)sender).Checked;
             InitScanner();
         }
