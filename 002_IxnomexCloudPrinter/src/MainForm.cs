@@ -1158,7 +1158,11 @@ namespace Ixnomex.CloudPrinter
         {
             try
             {
+                // The timer fires on a pool thread; the image is cleared on the UI thread.
+                if (InvokeRequired) { BeginInvoke(new MethodInvoker(() => _clearScannerImageTimer_Elapsed(sender, e))); return; }
+                var previous = pbScannerImage.Image;
                 pbScannerImage.Image = null;
+                previous?.Dispose();
             }
             catch
             {
@@ -1345,8 +1349,12 @@ namespace Ixnomex.CloudPrinter
                 ImageScannedEventArgs args = e as ImageScannedEventArgs;
                 if (args != null)
                 {
-                    // The bitmap is loaded from the file path the scanner event gives.
+                    // The scan comes on the scanner's thread; it is shown on the UI thread.
+                    if (InvokeRequired) { BeginInvoke(new MethodInvoker(() => Instance_ScannedImage(sender, e))); return; }
+                    // The bitmap is loaded from the file path the scanner event gives; the one it replaces is released.
+                    var previous = pbScannerImage.Image;
                     pbScannerImage.Image = new Bitmap(args.Path);
+                    previous?.Dispose();
                     _clearScannerImageTimer.Start();
                 }
             }
