@@ -155,8 +155,8 @@ namespace Ixnomex.CloudPrinter
                 ConnectToServers(ApplicationSettings.Default.DanbaseResellerId, ApplicationSettings.Default.DanbookingCompanyId);
             });
 
-            // Set last so the operator combo and Identifier box handlers ignore changes made while
-            // loading.
+            // Set last so the operator combo, Identifier box and scanner box handlers ignore changes
+            // made while loading.
             _uiReady = true;
         }
 
@@ -279,6 +279,7 @@ namespace Ixnomex.CloudPrinter
                 // socket is Open.
                 DanBaseServerConnected(false);
             }
+            if (resellerId <= 0) { return; }
 
             bool printerSendToDanbase = false;
             // The socket is never opened before the server has accepted the printer list, so a
@@ -330,6 +331,8 @@ namespace Ixnomex.CloudPrinter
             {
                 DanBookingServerConnected(false);
             }
+            // An id of 0 or less is never accepted, so no loop is started for it.
+            if (companyId <= 0) { return; }
 
             bool printerSendToDanbase = false;
             while (!printerSendToDanbase)
@@ -374,6 +377,8 @@ namespace Ixnomex.CloudPrinter
         /// </summary>
         private static void DanBaseServerConnected(bool connected)
         {
+            // The connect loops and receivers run off the UI thread; the title is set on it.
+            if (_Form != null && _Form.InvokeRequired) { _Form.BeginInvoke(new MethodInvoker(() => DanBaseServerConnected(connected))); return; }
             if (_Form != null)
             {
                 if (connected)
@@ -390,6 +395,7 @@ namespace Ixnomex.CloudPrinter
 
         private static void DanBookingServerConnected(bool connected)
         {
+            if (_Form != null && _Form.InvokeRequired) { _Form.BeginInvoke(new MethodInvoker(() => DanBookingServerConnected(connected))); return; }
             if (_Form != null)
             {
                 if (connected)
@@ -512,9 +518,10 @@ namespace Ixnomex.CloudPrinter
         /// </summary>
         public static async Task<ClientWebSocket> ConnectDanbooking(string uri)
         {
+            ClientWebSocket webSocket = null;
             try
             {
-                ClientWebSocket webSocket = new ClientWebSocket();
+                webSocket = new ClientWebSocket();
                 webSocket.Options.SetRequestHeader("Authorization", $"bearer {ApplicationSettings.Default.DanbookingApiKey}");
                 webSocket.ConnectAsync(new Uri(uri), CancellationToken.None).ConfigureAwait(true).GetAwaiter().GetResult();
                 return webSocket;
@@ -522,6 +529,7 @@ namespace Ixnomex.CloudPrinter
             catch (Exception e)
             {
                 Console.WriteLine("Exception: {0}", e);
+                webSocket?.Dispose();
             }
             return null;
 
@@ -529,9 +537,10 @@ namespace Ixnomex.CloudPrinter
 
         public static async Task<ClientWebSocket> ConnectDanbase(string uri)
         {
+            ClientWebSocket webSocket = null;
             try
             {
-                ClientWebSocket webSocket = new ClientWebSocket();
+                webSocket = new ClientWebSocket();
                 webSocket.Options.SetRequestHeader("Authorization", $"bearer {ApplicationSettings.Default.DanbaseApiKey}");
                 webSocket.ConnectAsync(new Uri(uri), CancellationToken.None).ConfigureAwait(true).GetAwaiter().GetResult();
                 return webSocket;
@@ -539,6 +548,7 @@ namespace Ixnomex.CloudPrinter
             catch (Exception e)
             {
                 Console.WriteLine("Exception: {0}", e);
+                webSocket?.Dispose();
             }
             return null;
         }
@@ -676,10 +686,10 @@ namespace Ixnomex.CloudPrinter
                 }
                 ApplicationSettings.Default.DanbasePrinters = JsonConvert.SerializeObject(DanbasePrinters);
                 ApplicationSettings.Default.Save();
-                // Called synchronously on the UI thread, so the form waits on the HTTP round trip.
+                // Runs off the UI thread, so the form does not wait on the HTTP round trip.
                 // A failure here is not retried; the list goes out again on the next connect or
                 // Refresh.
-                RegisterPrintersDanbase(ApplicationSettings.Default.DanbaseResellerId);
+                Task.Run(() => RegisterPrintersDanbase(ApplicationSettings.Default.DanbaseResellerId));
             }
             else if (e.ColumnIndex == 2)
             {
@@ -693,7 +703,7 @@ namespace Ixnomex.CloudPrinter
                 }
                 ApplicationSettings.Default.DanbookingPrinters = JsonConvert.SerializeObject(DanbookingPrinters);
                 ApplicationSettings.Default.Save();
-                RegisterPrintersDanbooking(ApplicationSettings.Default.DanbookingCompanyId);
+                Task.Run(() => RegisterPrintersDanbooking(ApplicationSettings.Default.DanbookingCompanyId));
             }
         }
 
@@ -752,10 +762,16 @@ namespace Ixnomex.CloudPrinter
                     }
                     else if (receiveResult.MessageType == WebSocketMessageType.Text)
                     {
-                        // A text frame is decoded from this one call's bytes only, so the JSON
-                        // must fit in receiveChunkSize (1024) bytes and arrive in a single frame;
-                        // a longer text message is parsed in pieces.
-                        var payloadMessage = encoder.GetString(buffer, 0, receiveResult.Count);
+                        // A text message longer than receiveChunkSize (1024) bytes comes over
+                        // several reads; its bytes are joined before it is decoded.
+                        var text = new MemoryStream();
+                        text.Write(buffer, 0, receiveResult.Count);
+                        while (!receiveResult.EndOfMessage)
+                        {
+                            receiveResult = await webSocket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).ConfigureAwait(true);
+                            text.Write(buffer, 0, receiveResult.Count);
+                        }
+                        var payloadMessage = encoder.GetString(text.ToArray());
                         var actionRequest = JsonConvert.DeserializeObject<ActionRequest>(payloadMessage);
 
                         if (actionRequest.CloudAction == CloudAction.TestPing)
@@ -793,7 +809,8 @@ namespace Ixnomex.CloudPrinter
                             lastActionRequest = actionRequest;
                             new Thread(async () =>
                             {
-                                await HandleCancelPaymentRequest(actionRequest);
+                                // As with the payment: an exception left in this async lambda would end the program.
+                                try { await HandleCancelPaymentRequest(actionRequest); } catch (Exception ex) { }
                             }).Start();
 
                             Console.WriteLine($"POST: {actionRequest.CloudAction} task");
@@ -845,6 +862,7 @@ namespace Ixnomex.CloudPrinter
             {
 
             }
+            webSocket.Dispose();
             if (server == Models.Server.DanBooking)
             {
                 DanBookingServerConnected(false);
@@ -911,6 +929,8 @@ namespace Ixnomex.CloudPrinter
 
         private void DanbookingHost_Leave(object sender, EventArgs e)
         {
+            // An unchanged host leaves the running connection alone.
+            if (ApplicationSettings.Default.DanbookingHost == DanbookingHost.Text) { return; }
             ApplicationSettings.Default.DanbookingHost = DanbookingHost.Text;
             ApplicationSettings.Default.Save();
             Task.Run(async () =>
@@ -1138,7 +1158,11 @@ namespace Ixnomex.CloudPrinter
         {
             try
             {
+                // The timer fires on a pool thread; the image is cleared on the UI thread.
+                if (InvokeRequired) { BeginInvoke(new MethodInvoker(() => _clearScannerImageTimer_Elapsed(sender, e))); return; }
+                var previous = pbScannerImage.Image;
                 pbScannerImage.Image = null;
+                previous?.Dispose();
             }
             catch
             {
@@ -1180,8 +1204,8 @@ namespace Ixnomex.CloudPrinter
                                 }
                             }
                         }
-                        // Whatever matched the saved name above, the first entry ends up selected.
-                        ddlScanners.SelectedIndex = 0;
+                        // With the saved device not among them, the first entry is selected.
+                        if (ddlScanners.SelectedIndex < 0 && ddlScanners.Items.Count > 0) ddlScanners.SelectedIndex = 0;
                         btnReInitScanner.Visible = false;
                         ddlScannerFormat.Visible = true;
                         btnCalibrateScanner.Visible = true;
@@ -1275,6 +1299,9 @@ namespace Ixnomex.CloudPrinter
 
         private void cbUserScanner_CheckedChanged(object sender, EventArgs e)
         {
+            if (!_uiReady)
+                return;
+
             ApplicationSettings.Default.PlustekActive = ((CheckBox)sender).Checked;
             InitScanner();
         }
@@ -1322,8 +1349,12 @@ namespace Ixnomex.CloudPrinter
                 ImageScannedEventArgs args = e as ImageScannedEventArgs;
                 if (args != null)
                 {
-                    // The bitmap is loaded from the file path the scanner event gives.
+                    // The scan comes on the scanner's thread; it is shown on the UI thread.
+                    if (InvokeRequired) { BeginInvoke(new MethodInvoker(() => Instance_ScannedImage(sender, e))); return; }
+                    // The bitmap is loaded from the file path the scanner event gives; the one it replaces is released.
+                    var previous = pbScannerImage.Image;
                     pbScannerImage.Image = new Bitmap(args.Path);
+                    previous?.Dispose();
                     _clearScannerImageTimer.Start();
                 }
             }
