@@ -30,7 +30,7 @@ namespace Ixnomex.Tests
 
         class LinkViewer : PdfViewer
         {
-            public void Open(string url) => this.atwg(url);
+            public void Open(string url) => this.OnLaunchUrl(url);
         }
 
         [Fact]

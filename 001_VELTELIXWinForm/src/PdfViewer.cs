@@ -17,10 +17,10 @@ namespace VELTELIX.WinForm
     [ToolboxBitmap(typeof(PdfViewer), "PdfViewer.bmp")]
     public class PdfViewer : WebViewHost
     {
-        readonly nlsg _impl;
-        public PdfViewer() : base(ixkp.pdfViewer)
+        readonly PdfViewerImpl _impl;
+        public PdfViewer() : base(WebViewHostKind.pdfViewer)
         {
-            this._impl = new nlsg(this);
+            this._impl = new PdfViewerImpl(this);
         }
 
         /// <summary>
@@ -31,8 +31,8 @@ namespace VELTELIX.WinForm
         [Description("Gets or sets the HTML to be displayed when the PdfViewer is empty.")]
         public string EmptyHtml
         {
-            get { return this._impl.hrwj; }
-            set { this._impl.hrwj = value; }
+            get { return this._impl.EmptyHtml; }
+            set { this._impl.EmptyHtml = value; }
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace VELTELIX.WinForm
         [Description("Gets a value indicating whether the PdfViewer is empty.")]
         public bool IsEmpty
         {
-            get { return this._impl.ahjr; }
+            get { return this._impl.IsEmpty; }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace VELTELIX.WinForm
         /// takes over completely, so the default program is never started while any handler is
         /// attached.
         /// </summary>
-        protected override void atwg(String url)
+        protected override void OnLaunchUrl(String url)
         {
             if (LaunchUrl != null)
             {
@@ -99,7 +99,7 @@ namespace VELTELIX.WinForm
         /// </summary>
         public WaitableTask Load(string url)
         {
-            return this._impl.xhkq(url);
+            return this._impl.Load(url);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace VELTELIX.WinForm
         public WaitableTask Load(byte[] pdfData, string fileName = null)
         {
             // fileName is optional and may be null. It is handed on together with the bytes.
-            return this._impl.xhkq(pdfData, fileName);
+            return this._impl.Load(pdfData, fileName);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace VELTELIX.WinForm
         /// </summary>
         public void Clear()
         {
-            this._impl.kawb();
+            this._impl.Clear();
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace VELTELIX.WinForm
             System.Drawing.Printing.PrinterSettings printerSettings = null,
             System.Drawing.Printing.PageSettings pageSettings = null)
         {
-            return this._impl.kawc(printerSettings, pageSettings);
+            return this._impl.Print(printerSettings, pageSettings);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace VELTELIX.WinForm
         /// </summary>
         public void ShowUIElement(PdfViewerUIElement uiElement, bool show)
         {
-            this._impl.kawd(uiElement, show);
+            this._impl.ShowUIElement(uiElement, show);
         }
     }
 }

@@ -11,13 +11,13 @@ namespace VELTELIX.WebBrowser
     {
         internal readonly WebView View = new WebView();
 
-        internal WebViewHost(ixkp kind)
+        internal WebViewHost(WebViewHostKind kind)
         {
-            this.View.LinkClicked += (s, e) => this.atwg(e.LinkText);
+            this.View.LinkClicked += (s, e) => this.OnLaunchUrl(e.LinkText);
             this.Controls.Add(this.View);
         }
 
-        protected virtual void atwg(String url)
+        protected virtual void OnLaunchUrl(String url)
         {
         }
 

@@ -14,12 +14,12 @@ using VELTELIX.WebBrowser;
 
 namespace VELTELIX.Internal
 {
-    enum ixkp
+    enum WebViewHostKind
     {
         pdfViewer,
     }
 
-    class nlsg
+    class PdfViewerImpl
     {
         readonly WebViewHost _host;
         readonly ToolStrip _toolbar = new ToolStrip { Dock = DockStyle.Top };
@@ -28,7 +28,7 @@ namespace VELTELIX.Internal
         string _emptyHtml = "No PDF file loaded.";
         List<string> _pages;
 
-        public nlsg(WebViewHost host)
+        public PdfViewerImpl(WebViewHost host)
         {
             this._host = host;
             this._toolbar.Items.Add(this._pageLabel);
@@ -36,27 +36,27 @@ namespace VELTELIX.Internal
             this._findBox.Control.MinimumSize = new Size(150, 0);
             this._findBox.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) host.StartFindSession(this._findBox.Text, false); };
             host.Controls.Add(this._toolbar);
-            this.kawb();
+            this.Clear();
         }
 
-        public string hrwj
+        public string EmptyHtml
         {
             get { return this._emptyHtml; }
-            set { this._emptyHtml = value; if (this.ahjr) this._host.View.LoadHtml(value); }
+            set { this._emptyHtml = value; if (this.IsEmpty) this._host.View.LoadHtml(value); }
         }
 
-        public bool ahjr
+        public bool IsEmpty
         {
             get { return this._pages == null; }
         }
 
-        public WaitableTask xhkq(string url)
+        public WaitableTask Load(string url)
         {
             return WaitableTask.Run(() => this.Show(url.StartsWith("http", StringComparison.OrdinalIgnoreCase)
                 ? new WebClient().DownloadData(url) : File.ReadAllBytes(url), Path.GetFileName(url)));
         }
 
-        public WaitableTask xhkq(byte[] pdfData, string fileName)
+        public WaitableTask Load(byte[] pdfData, string fileName)
         {
             return WaitableTask.Run(() => this.Show(pdfData, fileName));
         }
@@ -69,18 +69,18 @@ namespace VELTELIX.Internal
             this._host.View.Text = string.Join("\n\n", this._pages);
         }
 
-        public void kawb()
+        public void Clear()
         {
             this._pages = null;
             this._pageLabel.Text = "";
             this._host.View.LoadHtml(this._emptyHtml);
         }
 
-        public WaitableTask kawc(PrinterSettings printerSettings, PageSettings pageSettings)
+        public WaitableTask Print(PrinterSettings printerSettings, PageSettings pageSettings)
         {
             return WaitableTask.Run(() =>
             {
-                if (this.ahjr)
+                if (this.IsEmpty)
                     throw new InvalidOperationException("No PDF file loaded.");
                 var document = new PrintDocument();
                 if (printerSettings != null) document.PrinterSettings = printerSettings;
@@ -95,7 +95,7 @@ namespace VELTELIX.Internal
             });
         }
 
-        public void kawd(PdfViewerUIElement uiElement, bool show)
+        public void ShowUIElement(PdfViewerUIElement uiElement, bool show)
         {
             if (uiElement == PdfViewerUIElement.Toolbar)
                 this._toolbar.Visible = show;
