@@ -212,7 +212,7 @@ namespace Ixnomex.CloudPrinter
             this.DanbookingApiKey.Name = "DanbookingApiKey";
             this.DanbookingApiKey.Size = new System.Drawing.Size(291, 20);
             this.DanbookingApiKey.TabIndex = 13;
-            this.DanbookingApiKey.Leave += new System.EventHandler(this.DanbookingPasword_Leave);
+            this.DanbookingApiKey.Leave += new System.EventHandler(this.DanbookingApiKey_Leave);
             // 
             // label7
             // 
@@ -229,7 +229,7 @@ namespace Ixnomex.CloudPrinter
             this.DanbookingCompanyId.Name = "DanbookingCompanyId";
             this.DanbookingCompanyId.Size = new System.Drawing.Size(291, 20);
             this.DanbookingCompanyId.TabIndex = 11;
-            this.DanbookingCompanyId.Leave += new System.EventHandler(this.DanbookingApiKey_Leave);
+            this.DanbookingCompanyId.Leave += new System.EventHandler(this.DanbookingCompanyId_Leave);
             // 
             // label8
             // 

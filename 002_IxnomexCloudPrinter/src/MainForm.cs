@@ -598,18 +598,18 @@ namespace Ixnomex.CloudPrinter
             ApplicationSettings.Default.Save();
         }
 
-        private void DanbookingPasword_Leave(object sender, EventArgs e)
+        private void DanbookingApiKey_Leave(object sender, EventArgs e)
         {
             ApplicationSettings.Default.DanbookingApiKey = DanbookingApiKey.Text;
             ApplicationSettings.Default.Save();
         }
 
         /// <summary>
-        /// Handles leaving the company id box (wired to this handler). A change that parses is
+        /// Handles leaving the company id box. A change that parses is
         /// saved and starts a new booking connection; text that does not parse is put back to the
         /// saved value. An unchanged value does nothing.
         /// </summary>
-        private void DanbookingApiKey_Leave(object sender, EventArgs e)
+        private void DanbookingCompanyId_Leave(object sender, EventArgs e)
         {
             if (int.TryParse(DanbookingCompanyId.Text, out int companyId))
             {
