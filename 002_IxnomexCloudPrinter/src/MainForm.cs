@@ -106,7 +106,7 @@ namespace Ixnomex.CloudPrinter
             DanbookingPrinters = JsonConvert.DeserializeObject<List<string>>(ApplicationSettings.Default.DanbookingPrinters) ?? new List<string>();
             txtIdentifier.Text = ApplicationSettings.Default.Identifier;
 
-            cbTerminalOperator.Items.Add(new ComboItem(0, "Ingen"));
+            cbTerminalOperator.Items.Add(new ComboItem((int)PaymentTerminalOperator.None, "Ingen"));
             cbTerminalOperator.Items.Add(new ComboItem((int)PaymentTerminalOperator.Danpos, PaymentTerminalOperator.Danpos.ToString()));
             cbTerminalOperator.Items.Add(new ComboItem((int)PaymentTerminalOperator.Verifone, PaymentTerminalOperator.Verifone.ToString()));
 
@@ -1033,8 +1033,8 @@ namespace Ixnomex.CloudPrinter
             if (!_uiReady)
                 return;
 
-            // An empty selection counts as key 0, which hides the terminal controls.
-            ApplicationSettings.Default.DanplannerPaymentTerminalOperator = ((ComboItem)cbTerminalOperator.SelectedItem)?.Key ?? 0;
+            // An empty selection counts as None, which hides the terminal controls.
+            ApplicationSettings.Default.DanplannerPaymentTerminalOperator = ((ComboItem)cbTerminalOperator.SelectedItem)?.Key ?? (int)PaymentTerminalOperator.None;
             ApplicationSettings.Default.Save();
             if (ApplicationSettings.Default.DanplannerPaymentTerminalOperator == (int)PaymentTerminalOperator.Danpos && dataGridViewPaymentTerminals.Rows.Count > 0)
             {
@@ -1049,7 +1049,7 @@ namespace Ixnomex.CloudPrinter
 
         private void ShowHideTerminal()
         {
-            if (ApplicationSettings.Default.DanplannerPaymentTerminalOperator == 0)
+            if (ApplicationSettings.Default.DanplannerPaymentTerminalOperator == (int)PaymentTerminalOperator.None)
             {
                 btnShowTerminalFunctionsForm.Enabled = false;
                 dataGridViewPaymentTerminals.Visible = false;
