@@ -4,7 +4,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 bash scripts/server.sh
-dotnet build 002_IxnomexCloudPrinter/Ixnomex.CloudPrinter.csproj -v q -nologo
-cd 002_IxnomexCloudPrinter/bin/Debug/net48
+dotnet build Ixnomex.CloudPrinter/Ixnomex.CloudPrinter.csproj -v q -nologo
+cd Ixnomex.CloudPrinter/bin/Debug/net48
 if [ -n "${DISPLAY:-}" ]; then exec mono Ixnomex.CloudPrinter.exe; fi
 exec xvfb-run -a -s "-screen 0 1280x900x24" mono Ixnomex.CloudPrinter.exe

@@ -1,5 +1,5 @@
 // Stand-in for the Nets card terminal library (BBS.BAXI): the terminal is a device that can't be had here.
-// Only the members that 006's NetsTerminal calls exist.
+// Only the members that Nets.Integration's NetsTerminal calls exist.
 using System;
 using System.Collections.Generic;
 using System.IO;
