@@ -334,11 +334,11 @@ namespace Ixnomex.CloudPrinter
             // An id of 0 or less is never accepted, so no loop is started for it.
             if (companyId <= 0) { return; }
 
-            bool printerSendToDanbase = false;
-            while (!printerSendToDanbase)
+            bool printerSendToDanbooking = false;
+            while (!printerSendToDanbooking)
             {
-                printerSendToDanbase = RegisterPrintersDanbooking(companyId);
-                if (!printerSendToDanbase)
+                printerSendToDanbooking = RegisterPrintersDanbooking(companyId);
+                if (!printerSendToDanbooking)
                 {
                     await Task.Delay(10000);
                 }
