@@ -38,13 +38,13 @@ public static class PrintHelper
 
         // The page index lives outside the handler because PrintPage runs once per page.
         int pageCounter = 0;
-        pd.PrintPage += (sender1, e1) =>
+        pd.PrintPage += (sender, e) =>
         {
             // The text is split again on every page; "a\x0Eb" gives two pages, and a trailing
             // break adds a blank last page.
             string[] texts = text.Split(PAGE_BREAK.ToCharArray());
             using var font = new Font("Calibri", 9);
-            e1.Graphics.DrawString(texts[pageCounter], font, Brushes.Black,
+            e.Graphics.DrawString(texts[pageCounter], font, Brushes.Black,
                 new RectangleF(0, 0, pd.DefaultPageSettings.PrintableArea.Width,
                     pd.DefaultPageSettings.PrintableArea.Height));
 
@@ -54,11 +54,11 @@ public static class PrintHelper
             // More pages are asked for only while split parts are left.
             if (texts.Length > pageCounter)
             {
-                e1.HasMorePages = true;
+                e.HasMorePages = true;
             }
             else
             {
-                e1.HasMorePages = false;
+                e.HasMorePages = false;
             }
         };           
 
